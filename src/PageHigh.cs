@@ -60,8 +60,8 @@ public class PageHigh : TypeAbstract
             {
                 user.m_nPlayNum[(int)eMenu.High]++;
             }
-            m_words = m_Touch.GetTypeWords();
-            TypeWords typewords = (TypeWords)m_words;
+            bd = m_Touch.GetTypeWords();
+            TypeWords typewords = (TypeWords)bd;
             typewords.SetText( m_Text, m_Input );
             typewords.SetHighText(m_Touch.GetHighText());
             lesson = user.m_HighData[Touch.HighMenu][Touch.HighMenu2];
@@ -76,14 +76,14 @@ public class PageHigh : TypeAbstract
             {
                 user.m_nPlayNum[(int)eMenu.High2]++;
             }
-            m_words = m_Touch.GetTypeRomes();
-            TypeRomes typewords = (TypeRomes)m_words;
+            bd = m_Touch.GetTypeRomes();
+            TypeRomes typewords = (TypeRomes)bd;
             typewords.SetText( m_Text, m_Input, m_InputPart, m_Bar );
             typewords.SetHighText(m_Touch.GetHighText2());
             typewords.Speed(false);
             lesson = user.m_HighData2[Touch.HighMenu][Touch.HighMenu2];
         }
-        m_words.Reset("");
+        bd.Reset("");
         m_Title.text = m_Touch.GetHighTitle();
         ShowTime(false);
 
@@ -95,7 +95,7 @@ public class PageHigh : TypeAbstract
             m_BestText[1].enabled = true;
             // nData is only read when nClear > 0; a cleared record with nData 0 would divide by
             // zero.
-            float time = m_words.GetCount() * (60.0f / lesson.nData);
+            float time = bd.GetCount() * (60.0f / lesson.nData);
             int minute = (int)(time / 60);
             int second = (int)(time % 60);
             m_BestText[1].text = minute.ToString() + "分" + second.ToString() + "秒 (" + lesson.nData.ToString() + "／分)";
@@ -151,11 +151,11 @@ public class PageHigh : TypeAbstract
             ShowTime(true);
             // Update returning false ends the passage; the result scene is loaded additively on
             // top of this page.
-            if( !m_words.Update() )
+            if( !bd.Update() )
             {
                 m_bPlay = false;
                 StopCoolEffect();
-                m_Touch.Clear = m_words.IsClear();
+                m_Touch.Clear = bd.IsClear();
                 m_Touch.LoadScene = true;
                 SceneManager.LoadSceneAsync("Topic3", LoadSceneMode.Additive);
             }
@@ -166,7 +166,7 @@ public class PageHigh : TypeAbstract
     {
         // Time is kept in tenths of a second so the text refreshes at most about every 0.5 s, not
         // every frame.
-        m_nTime10 = (int)(m_words.GetTime()*10);
+        m_nTime10 = (int)(bd.GetTime()*10);
         // bNormal false forces a refresh, used on Start before any time has passed.
         if (m_nTime10 - m_nPrevTime10 > 5 || !bNormal )
         {
@@ -176,7 +176,7 @@ public class PageHigh : TypeAbstract
             // 45 s shows 120／分.
             if (m_nTime10 > 0)
             {
-                bpm = (int)(60.0f * (m_words.GetPassCount() / m_words.GetTime()));
+                bpm = (int)(60.0f * (bd.GetPassCount() / bd.GetTime()));
             }
             string strTime = "経過時間  " + (nTime / 60).ToString() + "分" + (nTime % 60).ToString() + "秒 (" + bpm.ToString() + "／分)";
             m_Time.text = strTime;
@@ -192,14 +192,14 @@ public class PageHigh : TypeAbstract
     
     public void CheckChanged( bool flag )
     {
-        // Only valid on the High2 page, where m_words is a TypeRomes; the cast fails otherwise.
-        TypeRomes typewords = (TypeRomes)m_words;
+        // Only valid on the High2 page, where bd is a TypeRomes; the cast fails otherwise.
+        TypeRomes typewords = (TypeRomes)bd;
         typewords.Ruby( flag );
     }
 
     public void CheckChanged2(bool flag)
     {
-        TypeRomes typewords = (TypeRomes)m_words;
+        TypeRomes typewords = (TypeRomes)bd;
         // The checkbox means "show the part", so its value is inverted.
         typewords.ErasePart(!flag);
     }

@@ -258,6 +258,7 @@ public class User
     //クリア状態
     public int              m_nRun;      //0:プレイ中 1:タイトルへ戻る
     public LessonData[][]   m_LessonData = new LessonData[5][];
+    public enum LESSON_TYPE { LOW1, LOW2, LOW3, MIDDLE1, MIDDLE2 }  //m_LessonData rows
 
     //オプション
     public bool m_bBgm;             //Bgm

@@ -1,0 +1,7 @@
+/// <summary>
+/// One row of MstItems.
+/// </summary>
+[System.Serializable]
+public class MstItemEntity
+{
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A fresh save folder for each test, and the host started on it as a player starts the game.</summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string m_strSave = Path.Combine(Path.GetTempPath(), "typing-test-" + Guid.NewGuid().ToString("N"));
+	protected Host m_Host;
+
+	protected Host Start(int seed = 1)
+	{
+		m_Host = new Host(m_strSave, seed);
+		m_Host.WaitStarted();
+		return m_Host;
+	}
+
+	/// <summary>A first start taken through First and First2 to home (the full preset and the first theme).</summary>
+	protected Host StartHome()
+	{
+		Start();
+		if (m_Host.Front.m_strName == "First")
+		{
+			Do("key Return");
+			Do("key Return");
+		}
+		Assert.Equal("Touch", m_Host.Front.m_strName);
+		return m_Host;
+	}
+
+	protected string Do(string line) { return m_Host.Do(line); }
+	protected User User { get { return m_Host.Touch.GetUser(); } }
+	protected string Front { get { return m_Host.Front.m_strName; } }
+
+	public void Dispose()
+	{
+		Assert.Empty(Engine.Errors);
+		if (Directory.Exists(m_strSave)) Directory.Delete(m_strSave, true);
+	}
+}
