@@ -49,6 +49,8 @@ public static class Scenes
 	// Shared set-ups of the pages that more than one scene name loads
 	static readonly Action<PageAbstract> CourseSetup = S<PageCourse>(c =>
 	{
+		c.m_ButtonText = Label(c.m_Button.Take(3));
+		c.m_rtButton = c.m_Button.Take(3).Append(c.m_CloseButton).Select(b => (RectTransform)b.transform).ToArray();
 		c.m_Check[0].onValueChanged.AddListener(b => c.OnCheckChanged());
 		c.m_Check[1].onValueChanged.AddListener(b => c.OnCheckChanged2());
 	});
@@ -66,6 +68,7 @@ public static class Scenes
 	{
 		l.m_Button[0].onClick.AddListener(l.OnCustom);
 		for (int i = 0; i < 6; i++) l.m_GageText[i].transform.SetParent(l.m_Gage[i / 2].transform, false);
+		foreach (Image i in l.m_Effect) Tw(i, "punch fadein");
 	});
 	static readonly Action<PageAbstract> MiddleSetup = S<PageMiddle>(m => m.m_Button[0].onClick.AddListener(m.OnCustom));
 	static readonly Action<PageAbstract> HighSetup = S<PageHigh>(h => { Lines(h); h.m_Button[0].onClick.AddListener(h.OnCustom); });
@@ -98,8 +101,8 @@ public static class Scenes
 		}) },
 		["First2"] = new SceneDef { Page = typeof(PageTheme), Close = "", Shortcut = false, Lengths = N("m_rtAlphabet=7 m_gEffect=3"), Setup = ThemeSetup },
 		["Theme"] = new SceneDef { Page = typeof(PageTheme), Lengths = N("m_rtAlphabet=7 m_gEffect=3"), Setup = ThemeSetup },
-		["Course"] = new SceneDef { Page = typeof(PageCourse), Scene = A("Lesson,Lesson,Lesson"), Button = A("F,J,K"), Lengths = N("m_ButtonText=3 m_rtButton=4 m_Check=2"), Setup = CourseSetup },
-		["Course2"] = new SceneDef { Page = typeof(PageCourse), Scene = A("Speed,Rank"), Button = A("F,J"), Lengths = N("m_ButtonText=3 m_rtButton=4 m_Check=2"), Setup = CourseSetup },
+		["Course"] = new SceneDef { Page = typeof(PageCourse), Scene = A("Lesson,Lesson,Lesson"), Button = A("F,J,K"), Lengths = N("m_Check=2"), Setup = CourseSetup },
+		["Course2"] = new SceneDef { Page = typeof(PageCourse), Scene = A("Speed,Rank"), Button = A("F,J"), Lengths = N("m_Check=2"), Setup = CourseSetup },
 		["Lesson"] = new SceneDef { Page = typeof(PageLesson), Carries = C("m_gLesson", typeof(LessonNode)), Setup = S<PageLesson>(l =>
 		{
 			l.m_Simple.onValueChanged.AddListener(b => l.OnSimpleClearChanged());
@@ -114,6 +117,9 @@ public static class Scenes
 		["HighMenu"] = new SceneDef { Page = typeof(PageHighMenu), Button = A("1,2,3,4,5,6"), Setup = S<PageHighMenu>(h =>
 		{
 			Group(h.m_Tab, h.OnTabChanged, 0, h.m_ToggleGroup);
+			h.m_TabText = Label(h.m_Tab);
+			h.m_ButtonText = Label(h.m_Button);
+			for (int i = 0; i < 6; i++) h.m_RecordText[i].transform.SetParent(h.m_Button[i].transform, false);
 			h.m_RecordButton.onClick.AddListener(h.OnRecordClick);
 		}) },
 		["High"] = Typing(typeof(PageHigh), HIGH, HighSetup),
@@ -132,6 +138,7 @@ public static class Scenes
 		{
 			Group(s.m_RomeToggle, s.OnRomeToggle, 0);
 			Group(s.m_BgmToggle, s.OnBgmToggle, 0);
+			s.m_BgmText = Label(s.m_BgmToggle);
 			s.m_Button[2].onClick.AddListener(s.OnChangePage);
 			for (int i = 0; i < 10; i++) { int n = i; On(s.m_BkgndImage[i].gameObject, () => s.OnClick(n)); }
 		}) },
@@ -172,6 +179,7 @@ public static class Scenes
 			m.engine = e;
 			t.m_YesnoUtage.AddComponent<CanvasGroup>();
 			Group(t.m_EffectToggle, t.OnEffectChanged, 0);
+			foreach (Image i in t.m_Effect) Tw(i, "punch fadein");
 			t.m_CloseButton.onClick.AddListener(() => t.OnBack(false));
 			On(t.m_gBackBtn, () => t.OnBack(true));
 			On(t.m_gAlphabetBtn, t.OnAlphabetMenu);
@@ -289,6 +297,12 @@ public static class Scenes
 			t[i].group = g;
 			t[i].onValueChanged.AddListener(b => on(n));
 		}
+	}
+
+	/// <summary>The labels of buttons or toggles.</summary>
+	static Text[] Label(IEnumerable<Component> c)
+	{
+		return c.Select(x => x.GetComponentInChildren<Text>()).ToArray();
 	}
 
 	/// <summary>The music and sound toggles, on in the scene.</summary>

@@ -52,7 +52,7 @@ public class Touch : MonoBehaviour
 	string m_strHighTitle = "";
 	string m_strWeakKey = "";
 	string m_strBgm = "";
-	int m_nBgm;
+	int m_nBgmType;
 
 	public bool LoadScene { get; set; }
 	public bool Hold { get; set; }
@@ -90,24 +90,30 @@ public class Touch : MonoBehaviour
 		m_sptBkgnd = Resources.Load<Sprite>("Bkgnd/" + m_User.m_nBkgnd);
 
 		// Word list "word,translation,note", handed with its entries sorted by word length
-		m_strWord = Text("Data/word").Trim('\n').Split('\n');
-		m_WordInfo = m_strWord.Select((s, i) => { SortInfo info = new SortInfo(); info.nID = i; info.nLength = s.Split(',')[0].Length; return info; }).OrderBy(s => s.nLength).ToArray();
+		m_strWord = LoadText("Data/word").Trim('\n').Split('\n');
+		m_WordInfo = new SortInfo[m_strWord.Length];
+		for (int i = 0; i < m_strWord.Length; i++)
+		{
+			m_WordInfo[i].nID = i;
+			m_WordInfo[i].nLength = m_strWord[i].IndexOf(',');
+		}
+		m_WordInfo = m_WordInfo.OrderBy(w => w.nLength).ToArray();
 
 		// Romaji table: line i is kana ID i, TAB-separated
-		string[] str = Text("Data/rome").Split('\n');
+		string[] str = LoadText("Data/rome").Split('\n');
 		m_strRome = new string[ROME_NUM][];
 		for (int i = 0; i < ROME_NUM; i++)
 		{
 			m_strRome[i] = (i < str.Length && str[i].Length > 0) ? str[i].Split('\t') : new string[0];
 		}
-		foreach (string s in Text("Data/kana").Split('\n'))
+		foreach (string s in LoadText("Data/kana").Split('\n'))
 		{
 			if (s.Length > 2)
 			{
 				m_KanaData[s[0]] = s.Split('\t')[1][0];
 			}
 		}
-		m_strKana = Sentences(Text("Data/japanese"));
+		m_strKana = Sentences(LoadText("Data/japanese"));
 
 		// Beginner lists "#lesson-list", and the passages "#title"
 		Dictionary<string, string> low = Blocks("Data/low");
@@ -146,7 +152,7 @@ public class Touch : MonoBehaviour
 		Singleton<SoundPlayer>.instance.Update();
 	}
 
-	string Text(string path)
+	string LoadText(string path)
 	{
 		return Resources.Load<TextAsset>(path).text.Replace("\r", "");
 	}
@@ -161,7 +167,7 @@ public class Touch : MonoBehaviour
 	Dictionary<string, string> Blocks(string path)
 	{
 		Dictionary<string, string> dic = new Dictionary<string, string>();
-		foreach (string s in Text(path).Split('#'))
+		foreach (string s in LoadText(path).Split('#'))
 		{
 			int n = s.IndexOf('\n');
 			if (n > 0)
@@ -172,7 +178,7 @@ public class Touch : MonoBehaviour
 		return dic;
 	}
 
-	// ページ管理 ///////////////////////////////////////////
+	// Pages
 
 	public void AddSubMenu(PageAbstract page)
 	{
@@ -294,6 +300,11 @@ public class Touch : MonoBehaviour
 		{
 			scene.Add("Course2");
 		}
+		if (scene.Count == 0)
+		{
+			Hold = false;
+			yield break;
+		}
 		for (int i = 0; i < 3; i++)
 		{
 			m_nMenu[i] = nMenu[i];
@@ -313,7 +324,7 @@ public class Touch : MonoBehaviour
 		Hold = false;
 	}
 
-	// ユーザー ///////////////////////////////////////////
+	// User
 
 	public User GetUser()
 	{
@@ -367,7 +378,7 @@ public class Touch : MonoBehaviour
 
 	public bool IsPractice()
 	{
-		return m_nBgm == 1;
+		return m_nBgmType == 1;
 	}
 
 	// Kept for the shortcut menu's F; preloading pages under Ready does not change it
@@ -397,7 +408,7 @@ public class Touch : MonoBehaviour
 		m_strWeakKey = str;
 	}
 
-	// 音 ///////////////////////////////////////////
+	// Sound
 
 	public void PlaySE(int nID)
 	{
@@ -417,7 +428,7 @@ public class Touch : MonoBehaviour
 		{
 			return;
 		}
-		m_nBgm = nID;
+		m_nBgmType = nID;
 		string str = "bgm" + (m_User.m_nBgm * 2 + nID).ToString("00");
 		if (!m_User.m_bBgm || str == m_strBgm)
 		{
@@ -433,7 +444,7 @@ public class Touch : MonoBehaviour
 		Singleton<SoundPlayer>.instance.StopBGM(BGM_FADE);
 	}
 
-	// お知らせ ///////////////////////////////////////////
+	// Notices
 
 	public void Notice(int nID)
 	{
@@ -450,7 +461,7 @@ public class Touch : MonoBehaviour
 		m_Notice.SetNotice3(str, pos, wait, se);
 	}
 
-	// 画像 ///////////////////////////////////////////
+	// Sprites
 
 	public Sprite GetButton2(int nID) { return Resources.Load<Sprite>("Button2/" + nID); }
 	public Sprite GetClear(int nID) { return Resources.Load<Sprite>("Clear/" + nID); }
@@ -494,7 +505,7 @@ public class Touch : MonoBehaviour
 		GetTypeWord2().SetSprite(alpha);
 	}
 
-	// 猫 ///////////////////////////////////////////
+	// Cats
 
 	// Six cats of those opened (ten, and ten more a reward level), in turn
 	public void LoadCat(int nCount)
@@ -521,7 +532,7 @@ public class Touch : MonoBehaviour
 		return 0;
 	}
 
-	// エンジン ///////////////////////////////////////////
+	// Engines
 
 	public TypeHome GetTypeHome()
 	{
@@ -608,7 +619,7 @@ public class Touch : MonoBehaviour
 		return m_TypeRomes;
 	}
 
-	// ローマ字 ///////////////////////////////////////////
+	// Romaji
 
 	public string GetJP(int nID)
 	{
@@ -644,7 +655,7 @@ public class Touch : MonoBehaviour
 		SaveUser();
 	}
 
-	// 上級 ///////////////////////////////////////////
+	// Advanced
 
 	public void SetHighTitle(string str)
 	{
@@ -682,7 +693,7 @@ public class Touch : MonoBehaviour
 		return 3;
 	}
 
-	// スピードテスト ///////////////////////////////////////////
+	// Speed test
 
 	public void SetSpeedData(int nID, int nData)
 	{
@@ -742,6 +753,9 @@ public class Touch : MonoBehaviour
 	{
 		PageAbstract page = GetLastPage();
 		PageAbstract prev = GetPrevPage(page);
+		// Hidden first: the refresh of Course2 under them clears FocusRank
+		page.Hide();
+		prev.Hide();
 		string strNext = null;
 		if (SpeedStep == 0) strNext = "Speed2";
 		if (SpeedStep == 1) strNext = "Speed3";
@@ -769,8 +783,6 @@ public class Touch : MonoBehaviour
 			}
 			SaveUser();
 		}
-		page.Hide();
-		prev.Hide();
 		if (strNext != null)
 		{
 			LoadScene = true;
@@ -787,7 +799,7 @@ public class Touch : MonoBehaviour
 		SceneManager.LoadSceneAsync(str, LoadSceneMode.Additive);
 	}
 
-	// 達成 ///////////////////////////////////////////
+	// Achievements
 
 	// Marks the newly reached achievements, raises their rewards, returns the first or -1
 	public int CheckAchieve()

@@ -26,12 +26,11 @@ public class TypeRome : My.Type
 	string m_strGenre = "";
 	int[][] m_nID = new int[0][];	// romaji table IDs part by part
 	string[] m_strPart = new string[0];	// text of each part
-	int[] m_nPartMiss;				// misses left in each finished part
+	int[][] m_nVar;					// spelling of each area of each part
+	int[][] m_nMark;				// 1 hit, 2 miss of each letter as shown (m_nCheck: as TypePart has it)
 	int m_nAccess;					// part being typed
 	int m_nCol;						// its column in its row
 	int m_nMissDot;					// every wrong key
-	int[] m_nVar = new int[5];		// spelling of each area of the part, as TypePart has it
-	int[] m_nMark = new int[128];	// 1 hit, 2 miss, as TypePart marks them
 	string m_strCol;				// colour open in m_sbInput
 
 	public TypeRome()
@@ -147,13 +146,16 @@ public class TypeRome : My.Type
 		m_strGenre = line[4];
 		m_nID = new int[part.Length][];
 		m_strPart = new string[part.Length];
-		m_nPartMiss = new int[part.Length];
+		m_nVar = new int[part.Length][];
+		m_nMark = new int[part.Length][];
 		for(int i = 0; i < part.Length; i++){
 			string[] id = part[i].Split(new char[]{' '}, System.StringSplitOptions.RemoveEmptyEntries);
 			m_nID[i] = new int[id.Length];
 			for(int j = 0; j < id.Length; j++){
 				m_nID[i][j] = int.Parse(id[j]);
 			}
+			m_nVar[i] = new int[id.Length];
+			m_nMark[i] = new int[128];
 			DefaultVar(i);
 			m_strPart[i] = PartText(i);
 		}
@@ -182,15 +184,19 @@ public class TypeRome : My.Type
 		return m_Part.NowChar();
 	}
 
-	// Red marks left in the sentence
+	// Red marks left in the sentence (every wrong key without backspace)
 	public override int Miss()
 	{
-		int nMiss = 0;
-		for(int i = 0; i < m_nAccess; i++){
-			nMiss += m_nPartMiss[i];
+		if(m_bBsValid == false){
+			return m_nMissDot;
 		}
-		if(m_nAccess < m_nID.Length){
-			nMiss += m_Part.Miss();
+		int nMiss = 0;
+		for(int i = 0; i <= m_nAccess && i < m_nID.Length; i++){
+			for(int j = 0; j < m_strPart[i].Length; j++){
+				if(m_nMark[i][j] == 2){
+					++nMiss;
+				}
+			}
 		}
 		return nMiss;
 	}
@@ -281,12 +287,11 @@ public class TypeRome : My.Type
 		m_Part.SetBSTime(rome.m_Part);
 	}
 
-	// Back from the next line: the last part is typed again
+	// Back from the next line to the last letter
 	public void LastStep()
 	{
 		++m_nBsCount;
-		m_nAccess = m_nID.Length - 1;
-		StartPart();
+		BackPart();
 	}
 
 	// Puts the input part under its part
@@ -332,10 +337,8 @@ public class TypeRome : My.Type
 			if(m_nAccess == 0){
 				--m_nBsCount;		// nothing before the sentence
 			}else{
-				// The part before is typed again
 				m_nBsCount += m_Part.BsCount();
-				--m_nAccess;
-				StartPart();
+				BackPart();
 			}
 			return false;
 		}
@@ -358,7 +361,7 @@ public class TypeRome : My.Type
 			bHit = m_Part.Miss() == nMiss;
 		}
 		if(nPass < m_strPart[m_nAccess].Length){
-			m_nMark[nPass] = bHit ? 1 : 2;
+			m_nMark[m_nAccess][nPass] = m_nCheck[nPass] = bHit ? 1 : 2;
 		}
 		if(bHit == false){
 			++m_nMissDot;
@@ -366,7 +369,6 @@ public class TypeRome : My.Type
 
 		if(nRet == TypePart.NEXT){
 			bool bStep = m_Part.IsAutoNStep();
-			m_nPartMiss[m_nAccess] = m_Part.Miss();
 			m_nBsCount += m_Part.BsCount();
 			++m_nAccess;
 			if(m_nAccess >= m_nID.Length){
@@ -393,7 +395,7 @@ public class TypeRome : My.Type
 	{
 		int nMiss = 1;
 		for(int i = 0; i < nLen; i++){
-			if(i != nPass && m_nMark[i] == 2){
+			if(i != nPass && m_nCheck[i] == 2){
 				++nMiss;
 			}
 		}
@@ -405,7 +407,7 @@ public class TypeRome : My.Type
 	{
 		if(m_bBsValid){
 			for(int i = 0; i < nPass; i++){
-				if(m_nMark[i] == 2){
+				if(m_nCheck[i] == 2){
 					return false;
 				}
 			}
@@ -419,10 +421,11 @@ public class TypeRome : My.Type
 		}
 		int nPart = nPass - nTop;
 		string str = Area(m_nAccess, nArea);
-		int nVar = m_nVar[nArea];
+		int[] nVar = m_nVar[m_nAccess];
+		int nOld = nVar[nArea];
 		bool flag = false;
 
-		if(m_nID[m_nAccess][nArea] == 125 && nPart == 1 && nVar == 0){
+		if(m_nID[m_nAccess][nArea] == 125 && nPart == 1 && nOld == 0){
 			// ん as a single n when c begins the next kana (not a vowel, な or や row)
 			int nNext = GetPartID(m_nAccess, nArea + 1);
 			if(nNext == -1){
@@ -434,14 +437,14 @@ public class TypeRome : My.Type
 			for(int i = 0; i < 3; i++){
 				string s = GetRome(nNext, i);
 				if(s != null && s[0] == c){
-					m_nVar[nArea] = 1;
+					nVar[nArea] = 1;
 					flag = true;
 					break;
 				}
 			}
 		}else{
 			for(int i = 0; i < 3; i++){
-				m_nVar[nArea] = i;
+				nVar[nArea] = i;
 				string s = Area(m_nAccess, nArea);
 				if(s != null && nPart < s.Length && string.CompareOrdinal(s, 0, str, 0, nPart) == 0 && s[nPart] == c){
 					flag = true;
@@ -451,7 +454,7 @@ public class TypeRome : My.Type
 		}
 
 		if(flag == false){
-			m_nVar[nArea] = nVar;
+			nVar[nArea] = nOld;
 			return false;
 		}
 		m_strPart[m_nAccess] = PartText(m_nAccess);
@@ -466,11 +469,44 @@ public class TypeRome : My.Type
 		m_strPart[m_nAccess] = PartText(m_nAccess);
 		m_strText = string.Concat(m_strPart);
 		for(int i = 0; i < 128; i++){
-			m_nMark[i] = 0;
+			m_nMark[m_nAccess][i] = m_nCheck[i] = 0;
 		}
 		m_Part.SetAccess(m_nAccess);
 		m_Part.Reset(m_strPart[m_nAccess]);
 		m_nNow = Top();
+		RefreshRome();
+		SetInputPos();
+	}
+
+	// Back into the part before at its last letter: TypePart types it again up to there (the keys
+	// are the expected letters, so a held backspace does not take them); the marks shown stay
+	void BackPart()
+	{
+		--m_nAccess;
+		string str = m_strPart[m_nAccess];
+		int[] nRomeID = (int[])m_nRomeID.Clone();
+		for(int i = 0; i < m_nID[m_nAccess].Length; i++){
+			nRomeID[m_nID[m_nAccess][i] % 5000] = m_nVar[m_nAccess][i];
+		}
+		m_Part.SetRomeID(nRomeID);
+		m_Part.SetAccess(m_nAccess);
+		m_Part.SetRomeID(m_nRomeID);
+		m_Part.Reset(str);
+
+		InputBuffer.Clear();
+		for(int i = 0; i < 128; i++){
+			m_nCheck[i] = 0;
+		}
+		for(int i = 0; i < str.Length - 1; i++){
+			InputBuffer.Append(str[i], false);
+			m_nCheck[i] = 1;
+		}
+		InputBuffer.Refresh();
+		for(int i = 0; i < str.Length - 1; i++){
+			m_Part.Reaction();
+			InputBuffer.Next();
+		}
+		m_nNow = Top() + str.Length - 1;
 		RefreshRome();
 		SetInputPos();
 	}
@@ -488,7 +524,7 @@ public class TypeRome : My.Type
 	void DefaultVar(int nAccess)
 	{
 		for(int i = 0; i < m_nID[nAccess].Length; i++){
-			m_nVar[i] = m_nRomeID[m_nID[nAccess][i] % 5000];
+			m_nVar[nAccess][i] = m_nRomeID[m_nID[nAccess][i] % 5000];
 		}
 	}
 
@@ -499,7 +535,7 @@ public class TypeRome : My.Type
 		int nID = m_nID[nAccess][nArea];
 		string str;
 		if(Global.rome){
-			str = GetRome(nID % 5000, m_nVar[nArea]);
+			str = GetRome(nID % 5000, m_nVar[nAccess][nArea]);
 			if(str != null && nID >= 5000){
 				str = str[0] + str;
 			}
@@ -572,7 +608,7 @@ public class TypeRome : My.Type
 				nTyped = m_Part.GetPassCount();
 			}
 			for(int j = 0; j < nTyped; j++){
-				Put((i == m_nAccess && m_nMark[j] == 2) ? "red" : col, str[j].ToString());
+				Put(m_nMark[i][j] == 2 ? "red" : col, str[j].ToString());
 			}
 			if(m_bErasePart == false && nTyped < str.Length){
 				Put(null, str.Substring(nTyped));
