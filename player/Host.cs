@@ -54,7 +54,7 @@ public class Host
 		{
 			case "": case "page": break;
 			case "type":
-				foreach (char c in arg.Replace("\\n", "\n").Replace("\\b", "\b"))
+				foreach (char c in arg.Replace("\\n", "\n").Replace("\\b", "\b").Replace("\\s", " "))
 				{
 					var (k, shift) = Input.KeyOf(c);
 					Input.Press(k, c == '\n' || c == '\b' ? '\0' : c, shift);
@@ -76,7 +76,7 @@ public class Host
 			case "set": Set(Front, Name(a[0]), Index(a[0]), arg.Substring(a[0].Length).Trim()); break;
 			case "call": Call(Front, a[0], a.Skip(1).ToArray()); break;
 			case "scenario":
-				Engine.Call(Front, "OnDoCommand", Scenes.Command(arg));
+				Scenes.Command(arg).Send(Front.gameObject);
 				break;
 			case "wait": Engine.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 			default: return "unknown command: " + w[0] + "\n";

@@ -61,6 +61,7 @@ public static class Scenes
 		t.m_Button[0].onClick.AddListener(t.OnNext);
 		t.m_Button[1].transform.SetParent(t.m_gNormal.transform, false);
 		t.m_Button[1].onClick.AddListener(t.OnOK);
+		t.m_CloseButton.transform.SetParent(t.m_gNormal.transform, false);
 		Tw(t.m_SimpleTween, "punch fadein");
 		Tw(t.m_YesTween, "punch fadein");
 	});
@@ -80,6 +81,7 @@ public static class Scenes
 		e.scale = new[] { 1f, 1f };
 		e.color = new[] { 1f, 1f, 1f, 1f };
 	});
+	static readonly Dictionary<string, Type> AIR = C("m_SimpleEffect", typeof(Effect));
 	const string LOW = "m_Slider=2 m_Fill=2 m_Frame=6 m_CoolEffect=3", MIDDLE = "m_Frame=3 m_CoolEffect=2", HIGH = "m_Frame=3 m_BestText=2";
 
 	static readonly Dictionary<string, SceneDef> s_Defs = new Dictionary<string, SceneDef>
@@ -97,7 +99,8 @@ public static class Scenes
 		{
 			Sound(f.m_Sound, f.OnChangeBgm, f.OnChangeSE);
 			Group(f.m_Toggle, f.OnToggleChanged, 0);
-			f.m_Button[0].onClick.AddListener(f.OnNext);
+			// The page's one button goes on (before the close the base class wires, which the started fade then stops)
+			f.m_CloseButton.onClick.AddListener(f.OnNext);
 		}) },
 		["First2"] = new SceneDef { Page = typeof(PageTheme), Close = "", Shortcut = false, Lengths = N("m_rtAlphabet=7 m_gEffect=3"), Setup = ThemeSetup },
 		["Theme"] = new SceneDef { Page = typeof(PageTheme), Lengths = N("m_rtAlphabet=7 m_gEffect=3"), Setup = ThemeSetup },
@@ -109,9 +112,9 @@ public static class Scenes
 			for (int i = 0; i < 14; i++) { int n = i; l.m_gLesson[i].GetComponent<LessonNode>().button.onClick.AddListener(() => l.OnLessonClick(n)); }
 		}) },
 		["Topic"] = new SceneDef { Page = typeof(PageTopic), Button = A("Return"), Lengths = N("m_Check=2"), Setup = S<PageTopic>(t => t.m_Button[1].onClick.AddListener(t.OnRome)) },
-		["Low"] = Typing(typeof(PageLow), LOW, LowSetup, C("m_SimpleEffect", typeof(Effect))),
-		["Low2"] = Typing(typeof(PageLow), LOW, LowSetup, C("m_SimpleEffect", typeof(Effect))),
-		["Low3"] = Typing(typeof(PageLow), LOW, LowSetup, C("m_SimpleEffect", typeof(Effect))),
+		["Low"] = Typing(typeof(PageLow), LOW, LowSetup, AIR),
+		["Low2"] = Typing(typeof(PageLow), LOW, LowSetup, AIR),
+		["Low3"] = Typing(typeof(PageLow), LOW, LowSetup, AIR),
 		["Middle"] = Typing(typeof(PageMiddle), MIDDLE, MiddleSetup),
 		["Middle2"] = Typing(typeof(PageMiddle), MIDDLE, MiddleSetup),
 		["HighMenu"] = new SceneDef { Page = typeof(PageHighMenu), Button = A("1,2,3,4,5,6"), Setup = S<PageHighMenu>(h =>
