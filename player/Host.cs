@@ -22,6 +22,7 @@ public class Host
 	public Host(string saveFolder = null, int? seed = null)
 	{
 		Engine.Reset();
+		FreshStatics();
 		if (saveFolder != null) Application.persistentDataPath = saveFolder;
 		if (seed != null) UnityEngine.Random.InitState(seed.Value);
 		Scenes.Register();
@@ -29,6 +30,19 @@ public class Host
 			foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() != null) m.Invoke(null, null);
 		SceneManager.LoadScene("Start");
+	}
+
+	static List<(FieldInfo field, object value)> s_Statics;
+
+	/// <summary>The game's static fields as a new process has them: kept at the first start, put back at each later one.</summary>
+	static void FreshStatics()
+	{
+		IEnumerable<FieldInfo> fields = typeof(PageAbstract).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+			.Append(typeof(Singleton<SoundPlayer>))
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			.Where(f => !f.IsLiteral && !f.IsInitOnly);
+		s_Statics ??= fields.Select(f => (f, f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null))).ToList();
+		foreach (var (f, v) in s_Statics) f.SetValue(null, v is Array a ? a.Clone() : v);
 	}
 
 	public Touch Touch { get { GameObject g = GameObject.Find("Touch"); return g == null ? null : g.GetComponent<Touch>(); } }

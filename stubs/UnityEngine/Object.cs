@@ -57,6 +57,10 @@ namespace UnityEngine
 			t.rotation = rotation;
 			return o;
 		}
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			return GameObject.All().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
+		}
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			foreach (GameObject go in GameObject.All())
