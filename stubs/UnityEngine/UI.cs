@@ -207,7 +207,7 @@ namespace UnityEngine.UI
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		public Graphic graphic;
 		ToggleGroup m_Group;
-		bool m_bOn;
+		internal bool m_bOn;
 		public ToggleGroup group
 		{
 			get { return m_Group; }
@@ -218,7 +218,8 @@ namespace UnityEngine.UI
 		void Set(bool value, bool notify)
 		{
 			if (m_bOn == value) return;
-			if (!value && m_Group != null && !m_Group.allowSwitchOff && m_Group.m_Toggles.Count(t => t.m_bOn) <= 1 && notify && m_Group.m_bClicking) return;
+			// The last toggle on in a group that can't be all off stays on.
+			if (!value && m_Group != null && !m_Group.allowSwitchOff && m_Group.m_Toggles.Count(t => t.m_bOn) <= 1) return;
 			m_bOn = value;
 			if (graphic != null) graphic.enabled = value;
 			if (value) m_Group?.NotifyToggleOn(this, notify);
@@ -226,22 +227,26 @@ namespace UnityEngine.UI
 		}
 		public virtual void OnPointerClick(PointerEventData data)
 		{
-			if (!IsActive() || !interactable) return;
-			if (m_Group != null) m_Group.m_bClicking = true;
-			try { isOn = !isOn; } finally { if (m_Group != null) m_Group.m_bClicking = false; }
+			if (IsActive() && interactable) isOn = !isOn;
 		}
 	}
 	public class ToggleGroup : UIBehaviour
 	{
 		public bool allowSwitchOff;
 		internal readonly List<Toggle> m_Toggles = new List<Toggle>();
-		internal bool m_bClicking;
 		public void NotifyToggleOn(Toggle t, bool notify = true)
 		{
-			foreach (Toggle o in m_Toggles.ToArray()) if (o != t && o.isOn) { if (notify) o.isOn = false; else o.SetIsOnWithoutNotify(false); }
+			foreach (Toggle o in m_Toggles.ToArray())
+				if (o != t && o.isOn) { o.m_bOn = false; if (o.graphic != null) o.graphic.enabled = false; if (notify) o.onValueChanged.Invoke(false); }
 		}
 		public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-		public void SetAllTogglesOff() { foreach (Toggle t in m_Toggles.ToArray()) t.isOn = false; }
+		public void SetAllTogglesOff()
+		{
+			bool keep = allowSwitchOff;
+			allowSwitchOff = true;
+			foreach (Toggle t in m_Toggles.ToArray()) t.isOn = false;
+			allowSwitchOff = keep;
+		}
 		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
 	}
 
