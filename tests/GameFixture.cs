@@ -10,6 +10,10 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string m_strSave = Path.Combine(Path.GetTempPath(), "typing-test-" + Guid.NewGuid().ToString("N"));
 	protected Host m_Host;
+	/// <summary>Where the game's server addresses go in tests: a closed port on this machine unless a test starts the stand-in server.</summary>
+	protected const string NO_SERVER = "http://127.0.0.1:9";
+
+	protected GameTest() { Environment.SetEnvironmentVariable("http_proxy", NO_SERVER); }
 
 	protected Host Start(int seed = 1)
 	{

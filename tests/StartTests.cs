@@ -24,6 +24,21 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void J1_VersionCheckAsksTheServerAndTellsOfANewerVersionOrAFailure()
+	{
+		StartHome();
+		using (StandInServer server = new StandInServer { Version = "123" })
+		{
+			System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+			try { Start(); }
+			finally { System.Environment.SetEnvironmentVariable("http_proxy", NO_SERVER); }
+		}
+		Assert.Contains("notice: 新しいバージョン1.23があります", Do("page"));
+		Start();
+		Assert.Contains("notice: バージョンチェックに失敗しました", Do("page"));
+	}
+
+	[Fact]
 	public void J2_FirstRunChoicesAreSavedEncryptedAndReadOnTheNextStart()
 	{
 		Start();
