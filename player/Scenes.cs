@@ -161,8 +161,13 @@ public static class Scenes
 		["Popup"] = new SceneDef { Page = typeof(PageCatPopup), Lengths = N("m_Pack=4 m_CatEffect=4 m_Alpha=26 m_Plus=3 m_Critical=3 m_Tween=1 m_Heart=5"), Setup = S<PageCatPopup>(c =>
 		{
 			c.m_AnimatorTbl = L<Animator>(c, "Cute", 3).ToArray();
+			// The letter images (A-Z) carry their letter; the hand toggle and the touch count are in the second pack
+			for (int i = 0; i < c.m_Alpha.Length; i++) ((Text)SceneFill.Make(c.m_Alpha[i], "Letter", typeof(Text))).text = ((char)('A' + i)).ToString();
+			c.m_Toggle.transform.SetParent(c.m_Pack[1].transform, false);
+			c.m_TouchText.transform.SetParent(c.m_Pack[1].transform, false);
 			c.m_Toggle.onValueChanged.AddListener(b => c.OnCatHandChanged());
 			c.m_Button[0].onClick.AddListener(c.OnSwitch);
+			c.m_ButtonText.text = "スタート";
 			foreach (Image i in c.m_CatEffect) Tw(i, "punch fade");
 			foreach (Image i in c.m_Heart) Tw(i, "fadein poyon");
 			Tw(c.m_Tween[0], "shake");

@@ -11,11 +11,13 @@ public class CatType
 {
 	private const float CRITICAL_TIME = 0.5f;	// a hit within this time of the key may be critical
 	private const int CRITICAL_RATE = 2;		// one quick hit in this many is critical
+	private const int CRITICAL_HIT = 2;			// gauge steps a critical adds to the hit's one
 	private const float POP_TIME = 0.5f;
 
 	private PageCatPopup m_Page;
 	private Touch m_Touch;
 
+	private int m_nCatID;
 	private int m_nKey = -1;			// m_Alpha shown, -1 for none
 	private bool m_bPlay;
 	private bool m_bClear;
@@ -25,12 +27,11 @@ public class CatType
 	private bool m_bInputCat;
 	private bool m_bMissCat;
 	private bool m_bCritical;
-	private int m_nCriticalHit;
 
 	public bool InputCat { get { return m_bInputCat; } set { m_bInputCat = value; } }
 	public bool MissCat { get { return m_bMissCat; } set { m_bMissCat = value; } }
 	public bool Critical { get { return m_bCritical; } set { m_bCritical = value; } }
-	public int CriticalHit { get { return m_nCriticalHit; } }
+	public int CriticalHit { get { return CRITICAL_HIT; } }
 	public float FocusTime { get { return m_fFocusTime; } }
 
 	public void SetCat(PageCatPopup page, Touch touch)
@@ -39,12 +40,10 @@ public class CatType
 		m_Touch = touch;
 	}
 
-	// A cat that already has a heart gives bigger criticals
+	// The cat played, set at each start
 	public void SetCatID(int nCatID)
 	{
-		User User = m_Touch.GetUser();
-		int nClear = (User.m_nCat == 0) ? User.m_nPhotoClear[nCatID] : User.m_nIllustClear[nCatID];
-		m_nCriticalHit = (nClear > 0) ? 3 : 2;
+		m_nCatID = nCatID;
 	}
 
 	public void Reset()
@@ -54,10 +53,9 @@ public class CatType
 		m_bInputCat = false;
 		m_bMissCat = false;
 		m_bCritical = false;
-		m_nCriticalHit = 2;
 		for (int cnt = 0; cnt < m_Page.m_Alpha.Length; cnt++)
 		{
-			m_Page.m_Alpha[cnt].enabled = false;
+			m_Page.m_Alpha[cnt].gameObject.SetActive(false);
 		}
 		for (int cnt = 0; cnt < m_Page.m_Plus.Length; cnt++)
 		{
@@ -162,13 +160,13 @@ public class CatType
 	{
 		if (m_nKey >= 0)
 		{
-			m_Page.m_Alpha[m_nKey].enabled = false;
+			m_Page.m_Alpha[m_nKey].gameObject.SetActive(false);
 		}
 		m_nKey = nKey;
 		m_fFocusTime = 0.0f;
 		if (m_nKey >= 0)
 		{
-			m_Page.m_Alpha[m_nKey].enabled = true;
+			m_Page.m_Alpha[m_nKey].gameObject.SetActive(true);
 			m_fFocusTime = Time.time;
 		}
 
