@@ -816,7 +816,10 @@ public class Touch : MonoBehaviour
 					continue;
 				}
 				m_User.m_bAchieve[i] = true;
-				m_User.m_nRewardLV[m_Achieve.Reward(i)]++;
+				if (m_Achieve.Reward(i) != Achieve.NON)
+				{
+					m_User.m_nRewardLV[m_Achieve.Reward(i)]++;
+				}
 				if (nFirst == -1)
 				{
 					nFirst = i;
@@ -852,9 +855,9 @@ public class Touch : MonoBehaviour
 		case Achieve.LOW2_CLEAR: n = LessonClear(1, 7); break;
 		case Achieve.LOW3_CLEAR: n = LessonClear(2, 7); break;
 		case Achieve.LOW_CLEAR_NUM: n = ClearNum(0) + ClearNum(1) + ClearNum(2); break;
-		case Achieve.MIDDLE_CLEAR: case Achieve.MIDDLE_CLEAR2: n = LessonClear(3, 14); break;
+		case Achieve.MIDDLE_CLEAR: case Achieve.MIDDLE_CLEAR2: n = LessonClear(3, m_Achieve.Num(nID)); break;
 		case Achieve.MIDDLE_CLEAR_NUM: case Achieve.MIDDLE_CLEAR_NUM2: n = ClearNum(3); break;
-		case Achieve.MIDDLE2_CLEAR: case Achieve.MIDDLE2_CLEAR2: n = LessonClear(4, 14); break;
+		case Achieve.MIDDLE2_CLEAR: case Achieve.MIDDLE2_CLEAR2: n = LessonClear(4, m_Achieve.Num(nID)); break;
 		case Achieve.MIDDLE2_CLEAR_NUM: case Achieve.MIDDLE2_CLEAR_NUM2: n = ClearNum(4); break;
 		case Achieve.HIGH_CLEAR: n = HighClear(u.m_HighData, 0); break;
 		case Achieve.HIGH_SPEED: n = HighClear(u.m_HighData, 240); break;
@@ -877,6 +880,7 @@ public class Touch : MonoBehaviour
 		return Math.Min(n, m_Achieve.Num(nID));
 	}
 
+	// Cleared lessons among lessons 1 to nNum of a course
 	int LessonClear(int nType, int nNum)
 	{
 		return m_User.m_LessonData[nType].Take(nNum).Count(l => l.nClear > 0);
