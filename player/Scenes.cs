@@ -134,7 +134,12 @@ public static class Scenes
 		["Speed2"] = Typing(typeof(PageSpeed2)),
 		["Speed3"] = Typing(typeof(PageSpeed3), null, Lines),
 		["Rank"] = new SceneDef { Page = typeof(PageRank), Scene = A("Regist"), CloseChangeBgm = true, Carries = C("m_gRank", typeof(SpeedNode)) },
-		["Regist"] = new SceneDef { Page = typeof(PageRegist), Setup = S<PageRegist>(r => r.m_InputName.textComponent = r.m_Text[0]) },
+		["Regist"] = new SceneDef { Page = typeof(PageRegist), Setup = S<PageRegist>(r =>
+		{
+			r.m_InputName.textComponent = r.m_Text[0];
+			// The comment field, which the page reads through its text only
+			r.m_Text[1].gameObject.AddComponent<InputField>().textComponent = r.m_Text[1];
+		}) },
 		["Regist2"] = new SceneDef { Page = typeof(PageRegist2), Lengths = N("m_Text=10 m_Arrow=3"), Setup = S<PageRegist2>(r => r.m_Button[0].onClick.AddListener(r.OnRanking)) },
 		["Menu"] = new SceneDef { Page = typeof(PageMenu), Scene = A("Regist,,Popup2,Effekseer,Debug"), Lengths = N("m_Data=3 m_Up=3"), Setup = S<PageMenu>(m => m.m_Button[1].onClick.AddListener(m.OnHomePage)) },
 		["Setting"] = new SceneDef { Page = typeof(PageSetting), Scene = A("Theme,Rome"), Lengths = N("m_gTheme=3 m_ThemeAlphabet=3"), Setup = S<PageSetting>(s =>
