@@ -13,7 +13,7 @@ public abstract class GameTest : IDisposable
 	/// <summary>Where the game's server addresses go in tests: a closed port on this machine unless a test starts the stand-in server.</summary>
 	protected const string NO_SERVER = "http://127.0.0.1:9";
 
-	protected GameTest() { Environment.SetEnvironmentVariable("http_proxy", NO_SERVER); }
+	protected GameTest() { Environment.SetEnvironmentVariable("http_proxy", NO_SERVER); Application.UrlOut = null; }
 
 	protected Host Start(int seed = 1)
 	{

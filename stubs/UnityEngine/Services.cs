@@ -35,7 +35,9 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate = 60;
 		public static string version = "1.0";
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+		/// <summary>Where OpenURL writes the address (the host's output; tests may read it).</summary>
+		public static System.IO.TextWriter UrlOut = Console.Out;
+		public static void OpenURL(string url) { UrlOut?.WriteLine("OpenURL " + url); Debug.Log("OpenURL " + url); }
 		public static void Quit() { Engine.QuitRequested = true; }
 	}
 
