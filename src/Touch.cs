@@ -310,14 +310,16 @@ public class Touch : MonoBehaviour
 			m_nMenu[i] = nMenu[i];
 		}
 
+		// One page at a time, so each Awake finds the page below started (Topic reads Lesson's nodes)
 		Skip = true;
 		foreach (string s in scene)
 		{
+			int n = m_Page.Count;
 			SceneManager.LoadSceneAsync(s, LoadSceneMode.Additive);
-		}
-		while (m_Page.Count < scene.Count + 1)
-		{
-			yield return C.LittleWait;
+			while (m_Page.Count == n)
+			{
+				yield return null;
+			}
 		}
 		yield return new WaitForSeconds(0.1f);
 		Skip = false;
