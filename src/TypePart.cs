@@ -677,8 +677,9 @@ public class TypePart : My.Type
 			return c;
 		}
 
-		// These two characters are passed through unmapped.
-		if(c == 'ﾛ' || c == '\\'){
+		// The ろ key's 'ﾛ' passes through; the ¥ key's '\\' goes through the table to 'ｰ'
+		// (passing it through as well left ー untypable with that key).
+		if(c == 'ﾛ'){
 			return c;
 		}
 
