@@ -22,6 +22,8 @@ public class Host
 	public Host(string saveFolder = null, int? seed = null)
 	{
 		Engine.Reset();
+		// A start is a new process: the game's sound singleton is made afresh
+		typeof(Singleton<SoundPlayer>).GetField("obj", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		if (saveFolder != null) Application.persistentDataPath = saveFolder;
 		if (seed != null) UnityEngine.Random.InitState(seed.Value);
 		Scenes.Register();

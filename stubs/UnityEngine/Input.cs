@@ -3,6 +3,7 @@
 // Written for this project; not Unity's code.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -150,7 +151,8 @@ namespace UnityEngine
 				if (k.c != '\0') s_Events.Add(new Event { type = EventType.KeyDown, keyCode = KeyCode.None, character = k.c, modifiers = m });
 			}
 			s_Next.Clear();
-			Event.Queue(s_Events);
+			// The frame's queue ends with its Layout event, as Unity's does
+			Event.Queue(s_Events.Append(new Event { type = EventType.Layout }));
 		}
 		internal static List<Event> TakeEvents() { return new List<Event>(s_Events); }
 		internal static void Reset()

@@ -66,6 +66,10 @@ namespace UnityEngine
 			}
 			return null;
 		}
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			return GameObject.All().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
+		}
 	}
 
 	/// <summary>A node of the object tree with its components; its transform is always a RectTransform.</summary>

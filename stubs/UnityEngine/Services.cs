@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
@@ -81,10 +82,13 @@ namespace UnityEngine
 		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
 	}
 
-	/// <summary>JSON of the public and serialisable fields, through System.Text.Json.</summary>
+	/// <summary>JSON of the public and serialisable fields (as Unity, no properties), through System.Text.Json.</summary>
 	public static class JsonUtility
 	{
-		static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true };
+		static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true, TypeInfoResolver = new DefaultJsonTypeInfoResolver
+		{
+			Modifiers = { ti => { foreach (JsonPropertyInfo p in ti.Properties.Where(p => p.AttributeProvider is PropertyInfo).ToList()) ti.Properties.Remove(p); } }
+		} };
 		public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), s_Options); }
 		public static string ToJson(object obj, bool pretty) { return JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(s_Options) { WriteIndented = pretty }); }
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, s_Options); }

@@ -291,8 +291,9 @@ namespace UnityEngine.UI
 			get { return m_nValue; }
 			set
 			{
-				int v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1);
-				if (v == m_nValue) return;
+				// As Unity: the value asked for is compared before it is clamped (-1 raises the event for 0)
+				if (value == m_nValue || options.Count == 0) return;
+				int v = Mathf.Clamp(value, 0, options.Count - 1);
 				m_nValue = v;
 				RefreshShownValue();
 				onValueChanged.Invoke(v);
