@@ -97,9 +97,8 @@ public static class EfkPlayer {
 		slot.m_strFiles = new string[strFiles.Length];
 		slot.m_strPath = path;
 		for( int i=0; i<slot.m_strFiles.Length; i++ ) {
-			// Only a backslash is treated as a separator; with forward-slash paths the whole path
-			// is kept.
-			int cut = strFiles[i].LastIndexOf( "\\" );
+			// The name follows the last separator, a backslash or a slash as the system gives.
+			int cut = strFiles[i].LastIndexOfAny( new char[]{ '\\', '/' } );
 			slot.m_strFiles[i] = strFiles[i].Substring( cut + 1 );
 			cut = slot.m_strFiles[i].LastIndexOf( "." );
 			// Strips the extension, so "fire.efkproj" becomes "fire", the name Resources.Load
