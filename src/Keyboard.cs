@@ -9,7 +9,6 @@ using System.Collections.Generic;
 public class Keyboard : MonoBehaviour
 {
 	const float KEY_SIZE = 60f;
-	const float EFFECT_TIME = 0.5f;
 
 	// Rows of the keys; the other layers are the shifted, kana and shifted kana characters of the
 	// same keys (' ' for none). '\\' is the ¥ key and 'ﾛ' the ろ key, as TypeAbstract passes them.
@@ -34,7 +33,6 @@ public class Keyboard : MonoBehaviour
 	bool m_bStart = false;
 	bool m_bIdle = false;
 	KeyInfo m_EffectKey = null;
-	float m_fEffectTime = 0;
 
 	static Dictionary<char, KeyInfo> MakeTable()
 	{
@@ -84,14 +82,6 @@ public class Keyboard : MonoBehaviour
 		m_bStart = true;
 	}
 
-	void Update()
-	{
-		if( m_Effect.enabled && Time.time - m_fEffectTime > EFFECT_TIME )
-		{
-			m_Effect.enabled = false;
-		}
-	}
-
 	public bool IsStart() { return m_bStart; }
 
 	public void Reset()
@@ -133,7 +123,6 @@ public class Keyboard : MonoBehaviour
 	public void StartEffect()
 	{
 		m_Effect.enabled = ( m_EffectKey != null && m_bIdle == false );
-		m_fEffectTime = Time.time;
 	}
 	public void StopEffect() { m_Effect.enabled = false; }
 	public bool IsEffect() { return m_Effect.enabled; }
