@@ -91,7 +91,7 @@ public class RomeTests : GameTest
 	public void J9_Middle2SentenceTypesThroughWithSpeedMissesAndBackspaces()
 	{
 		StartHome();
-		TypeRome t = ToMiddle2();
+		ToMiddle2();
 		PageMiddle p = (PageMiddle)m_Host.Front;
 		Keyboard k = Kb;
 		string rome = Plain(p.m_Input[0].text);
