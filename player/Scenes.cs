@@ -70,6 +70,18 @@ public static class Scenes
 		l.m_Button[0].onClick.AddListener(l.OnCustom);
 		for (int i = 0; i < 6; i++) l.m_GageText[i].transform.SetParent(l.m_Gage[i / 2].transform, false);
 		foreach (Image i in l.m_Effect) Tw(i, "punch fadein");
+		// The letter images show as texts; in Low the one-letter panel holds the first, the five-letter panel the
+		// other five with the input and its bar
+		if (l.m_strName != "Low")
+		{
+			Letters.Add(l, l.m_Image);
+			return;
+		}
+		l.m_Image[0].transform.SetParent(l.m_Typing[0].transform, false);
+		Letters.Add(l.m_Typing[0].transform, l.m_Image.Take(1));
+		foreach (Component c in l.m_Image.Skip(1).Take(5).Concat<Component>(l.m_Bar).Append(l.m_Input).Append(l.m_ImageBar))
+			c.transform.SetParent(l.m_Typing[1].transform, false);
+		Letters.Add(l.m_Typing[1].transform, l.m_Image.Skip(1).Take(5));
 	});
 	static readonly Action<PageAbstract> MiddleSetup = S<PageMiddle>(m => m.m_Button[0].onClick.AddListener(m.OnCustom));
 	static readonly Action<PageAbstract> HighSetup = S<PageHigh>(h => { Lines(h); h.m_Button[0].onClick.AddListener(h.OnCustom); });
@@ -350,5 +362,26 @@ public static class Scenes
 	public static AdvCommandSendMessage Command(string line)
 	{
 		return new AdvCommandSendMessage(line);
+	}
+}
+
+/// <summary>What a row of letter images shows, as one text the host prints: each sprite is blank art named by its
+/// place in the letter set (Touch.CreateAlpha): A-Z, 0-9, - ! ? , .</summary>
+public class Letters : MonoBehaviour
+{
+	const string ALPHA = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789-!?,.";
+	Image[] m_Image;
+	Text m_Text;
+
+	public static void Add(Component parent, IEnumerable<Image> images)
+	{
+		Letters l = parent.gameObject.AddComponent<Letters>();
+		l.m_Image = images.ToArray();
+		l.m_Text = (Text)SceneFill.Make(parent, "Letters", typeof(Text));
+	}
+
+	void LateUpdate()
+	{
+		m_Text.text = string.Concat(m_Image.Where(i => i.enabled && i.sprite != null).Select(i => ALPHA[int.Parse(i.sprite.name)]));
 	}
 }
