@@ -29,7 +29,7 @@ public class CourseTests : GameTest
 		return Do("");
 	}
 
-	string Wrong() { return Drill.NowChar() == 'Q' || Drill.NowChar() == 'q' ? "z" : "q"; }
+	string Wrong() { return char.ToUpper(Drill.NowChar()) == 'Q' ? "z" : "q"; }
 
 	// A clear mark of the user's kind shows on the lesson's button
 	bool Marked(int n)
