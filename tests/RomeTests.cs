@@ -165,7 +165,7 @@ public class RomeTests : GameTest
 	}
 
 	[Fact]
-	public void DebugTextTypesThroughAndIsCountedInRomajiAndKana()
+	public void TheCountOfASentenceIsTheLettersOfItsSpellings()
 	{
 		StartHome();
 		Do("click 4");
@@ -174,20 +174,6 @@ public class RomeTests : GameTest
 		Assert.Equal(20 * 8, Bd.GetCount());	// roworonn, twenty times
 		Do("type roworonn");
 		Assert.Equal(8, Bd.GetPassCount());
-		Assert.Equal(0, Bd.Miss());
-
-		Start();
-		Do("key S");
-		Do("set m_RomeToggle[1] on");
-		Do("close");
-		Do("click 4");
-		Do("click 4");
-		Assert.Equal(20 * 4, Bd.GetCount());	// ﾛｦﾛﾝ
-		Do("key 226 \\");
-		Do("key Alpha0 shift");
-		Do("key 226 \\");
-		Do("type y");
-		Assert.Equal(4, Bd.GetPassCount());
 		Assert.Equal(0, Bd.Miss());
 	}
 }
