@@ -35,7 +35,6 @@ public static class FindAllChildren{
 	/// </summary>
 	public static void SetActive(GameObject obj, string name, bool flag)
 	{
-		// Inactive objects included: without it an inactive object gives null here.
 		Transform child = obj.GetComponentInChildren<Transform>(true);
 		if (child.childCount == 0) { return; }
 		

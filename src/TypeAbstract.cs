@@ -109,8 +109,7 @@ public class TypeAbstract : PageAbstract {
                             m_bNextSlash = true;
                         }
                     }
-                    // Shift+0 types no character: its key event adds '0', marked as shifted, for ｦ
-                    // (without the Shift check every 0 key also gave ｦ before its ﾜ).
+                    // Shift+0 types no character: its key event adds '0', marked as shifted, for ｦ.
                     if( bShift && e.character == 0 && e.keyCode == KeyCode.Alpha0)
                     {
                         InputBuffer.Append('0', true);

@@ -677,8 +677,7 @@ public class TypePart : My.Type
 			return c;
 		}
 
-		// The ろ key's 'ﾛ' passes through; the ¥ key's '\\' goes through the table to 'ｰ'
-		// (passing it through as well left ー untypable with that key).
+		// The ろ key's 'ﾛ' passes through unmapped.
 		if(c == 'ﾛ'){
 			return c;
 		}
