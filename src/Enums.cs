@@ -26,10 +26,11 @@ public enum EFK
 	MISS_2 = 1,
 }
 
-// Rows of User.m_nPlayNum and User.m_nConfig.
+// Rows of User.m_nPlayNum and User.m_nConfig: Low, Low2, Low3, Middle, Middle2, High, High2, Tuto, Speed.
 public enum eMenu
 {
-	Low, Low2, Low3, Middle, Middle2, High, High2, Tuto, Speed,
+	High = 5,
+	High2 = 6,
 }
 
 // Frames of the typing pages.

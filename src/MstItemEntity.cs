@@ -1,7 +1,6 @@
 /// <summary>
 /// One row of MstItems.
 /// </summary>
-[System.Serializable]
 public class MstItemEntity
 {
 }
