@@ -11,7 +11,6 @@ public class BGMPlayer
 	const int PAUSE = 2;
 	const int STOP = 3;
 
-	GameObject	m_Obj;
 	AudioSource	m_Source;
 	int			m_nState = WAIT;
 	bool		m_bStop;			// fading out to stop
@@ -23,8 +22,7 @@ public class BGMPlayer
 
 	public BGMPlayer()
 	{
-		m_Obj = new GameObject("BGMPlayer");
-		m_Source = m_Obj.AddComponent<AudioSource>();
+		m_Source = new GameObject("BGMPlayer").AddComponent<AudioSource>();
 		m_Source.loop = true;
 	}
 
@@ -115,7 +113,7 @@ public class BGMPlayer
 
 	public void destory()
 	{
-		Object.Destroy(m_Obj);
+		Object.Destroy(m_Source.gameObject);
 	}
 
 	void Fade(float fTarget, float fTime)

@@ -17,7 +17,6 @@ public class CatType
 	private PageCatPopup m_Page;
 	private Touch m_Touch;
 
-	private int m_nCatID;
 	private int m_nKey = -1;			// m_Alpha shown, -1 for none
 	private bool m_bPlay;
 	private bool m_bClear;
@@ -40,10 +39,9 @@ public class CatType
 		m_Touch = touch;
 	}
 
-	// The cat played, set at each start
+	// Every cat plays the same game
 	public void SetCatID(int nCatID)
 	{
-		m_nCatID = nCatID;
 	}
 
 	public void Reset()
@@ -127,21 +125,15 @@ public class CatType
 		NextKey();
 	}
 
+	// Finger and foot of the key shown, read while one is shown (FocusTime not 0)
 	public int GetFinger()
 	{
-		KeyInfo key = GetKey();
-		return (key == null) ? -1 : key.finger;
+		return Keyboard.GetKey((char)('A' + m_nKey)).finger;
 	}
 
 	public int GetFoot()
 	{
-		KeyInfo key = GetKey();
-		return (key == null) ? -1 : key.foot;
-	}
-
-	private KeyInfo GetKey()
-	{
-		return (m_nKey < 0) ? null : Keyboard.GetKey((char)('A' + m_nKey));
+		return Keyboard.GetKey((char)('A' + m_nKey)).foot;
 	}
 
 	// A different letter from the last one

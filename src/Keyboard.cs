@@ -42,7 +42,6 @@ public class Keyboard : MonoBehaviour
 			for( int i = 0; i < LAYER[0][r].Length; ++i )
 			{
 				KeyInfo k = new KeyInfo();
-				k.str = LAYER[0][r][i].ToString();
 				k.pos = new Vector2( ( ROW_X[r] + i - 6 ) * KEY_SIZE, ( 2 - r ) * KEY_SIZE );
 				k.finger = FINGER[i];
 				int dx = System.Math.Sign( i - HOME[k.finger] );
@@ -59,7 +58,6 @@ public class Keyboard : MonoBehaviour
 		}
 		// The space bar is the thumbs': no finger image, no foot.
 		KeyInfo space = new KeyInfo();
-		space.str = " ";
 		space.pos = new Vector2( 0, -2 * KEY_SIZE );
 		space.finger = -1;
 		space.foot = -1;
@@ -105,11 +103,7 @@ public class Keyboard : MonoBehaviour
 	public int GetFinger( char c )
 	{
 		KeyInfo k = GetKey( c );
-		if( k == null )
-		{
-			return -1;
-		}
-		return k.finger;
+		return ( k == null ) ? -1 : k.finger;
 	}
 
 	public void SetEffectPos( char c )

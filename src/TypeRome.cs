@@ -23,7 +23,6 @@ public class TypeRome : My.Type
 
 	string m_strShow = "";			// sentence shown
 	string m_strRuby = "";			// its reading
-	string m_strGenre = "";
 	int[][] m_nID = new int[0][];	// romaji table IDs part by part
 	string[] m_strPart = new string[0];	// text of each part
 	int[][] m_nVar;					// spelling of each area of each part
@@ -40,12 +39,10 @@ public class TypeRome : My.Type
 
 	public bool Middle{
 		set { m_bMiddle = value; }
-		get { return m_bMiddle; }
 	}
 
 	public bool Normal{
 		set { m_bNormal = value; }
-		get { return m_bNormal; }
 	}
 
 	public void SetPartInput(Text input, Text[] bar)
@@ -143,7 +140,6 @@ public class TypeRome : My.Type
 
 		m_strShow = line[0];
 		m_strRuby = line[2];
-		m_strGenre = line[4];
 		m_nID = new int[part.Length][];
 		m_strPart = new string[part.Length];
 		m_nVar = new int[part.Length][];
@@ -169,7 +165,7 @@ public class TypeRome : My.Type
 
 		ShowText();
 		if(m_Genre != null){
-			m_Genre.text = m_strGenre;
+			m_Genre.text = line[4];
 		}
 		if(part.Length > 0){
 			StartPart();
