@@ -51,9 +51,9 @@ public class Host
 	public PageAbstract Front { get { Touch t = Touch; return t == null || t.GetPageNum() == 0 ? null : t.GetLastPage(); } }
 
 	/// <summary>Steps frames until the start has reached the home page (or the first-run page).</summary>
-	public void WaitStarted(float limit = 10)
+	public void WaitStarted()
 	{
-		float end = Time.time + limit;
+		float end = Time.time + 10;
 		while (Time.time < end && (Touch == null || Touch.Ready || GameObject.Find("ReadyTouch") != null)) Engine.Step();
 		Engine.Wait(SETTLE_TIME);
 	}
@@ -90,7 +90,7 @@ public class Host
 			case "set": Set(Front, Name(a[0]), Index(a[0]), arg.Substring(a[0].Length).Trim()); break;
 			case "call": Call(Front, a[0], a.Skip(1).ToArray()); break;
 			case "scenario":
-				Scenes.Command(arg).Send(Front.gameObject);
+				new Utage.AdvCommandSendMessage(arg).Send(Front.gameObject);
 				break;
 			case "wait": Engine.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 			default: return "unknown command: " + w[0] + "\n";

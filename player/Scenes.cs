@@ -21,7 +21,6 @@ public class SceneDef
 	public string[] Scene = new string[0], Button = new string[0];
 	public string Close = "Escape";
 	public int CloseNum;
-	public float Fade = 0.3f;
 	public bool CloseChangeBgm, Shortcut = true;
 	/// <summary>Array lengths the scene gives, and the component a GameObject field carries.</summary>
 	public Dictionary<string, int> Lengths;
@@ -227,12 +226,9 @@ public static class Scenes
 	{
 		SceneManager.Register("Start", () =>
 		{
-			Fill(new GameObject("ReadyTouch", typeof(Canvas)).AddComponent<ReadyTouch>());
+			SceneFill.Fill(new GameObject("ReadyTouch", typeof(Canvas)).AddComponent<ReadyTouch>());
 		});
 		foreach (var d in s_Defs) SceneManager.Register(d.Key, () => Build(d.Key, d.Value));
-		Resources.RegisterPrefab("Prefabs/Main Camera", () => new GameObject("Main Camera", typeof(Camera)));
-		Resources.RegisterPrefab("Prefabs/EventSystem", () => new GameObject("EventSystem", typeof(EventSystem)));
-		Resources.RegisterPrefab("Prefabs/Touch", MakeTouch);
 		// A kana node of the romaji page: the frame is the node's own image, clicked through its EventTrigger
 		Resources.RegisterPrefab("Prefabs/Rome", () =>
 		{
@@ -240,7 +236,7 @@ public static class Scenes
 			RomeNode rn = go.AddComponent<RomeNode>();
 			rn.frame = go.GetComponent<Image>();
 			rn.rt = go.GetComponent<RectTransform>();
-			Fill(rn);
+			SceneFill.Fill(rn);
 			return go;
 		});
 		// The animated cats: one Spine skeleton for each photo the data gives animations
@@ -248,19 +244,15 @@ public static class Scenes
 			Resources.RegisterPrefab("Prefabs/Spine/" + ph.id, () => new GameObject("Spine", typeof(SkeletonAnimation), typeof(MeshRenderer)));
 	}
 
-	static void Fill(Component c, SceneDef d = null)
-	{
-		SceneFill.Fill(c, d?.Lengths, d?.Carries);
-	}
-
-	/// <summary>The Touch object with its notice; Awake waits until it is filled.</summary>
-	static GameObject MakeTouch()
+	/// <summary>The Touch object with its notice, which the scene links to it; Awake waits until it is filled.</summary>
+	static void MakeTouch()
 	{
 		GameObject go = new GameObject("Touch");
 		go.SetActive(false);
-		SceneFill.Fill(go.AddComponent<Touch>(), null, C("m_gNotice", typeof(Notice)));
+		Touch t = go.AddComponent<Touch>();
+		SceneFill.Fill(t, null, C("m_gNotice", typeof(Notice)));
+		t.m_gNotice.GetComponent<Notice>().m_Touch = t;
 		go.SetActive(true);
-		return go;
 	}
 
 	static void Build(string name, SceneDef d)
@@ -268,8 +260,8 @@ public static class Scenes
 		if (name == "Touch")
 		{
 			MakeTouch();
-			if (GameObject.Find("Main Camera") == null) new GameObject("Main Camera", typeof(Camera));
-			if (GameObject.Find("EventSystem") == null) new GameObject("EventSystem", typeof(EventSystem));
+			new GameObject("Main Camera", typeof(Camera));
+			new GameObject("EventSystem", typeof(EventSystem));
 		}
 		GameObject go = new GameObject("Page" + name, typeof(Canvas));
 		PageAbstract p = (PageAbstract)go.AddComponent(d.Page);
@@ -278,24 +270,11 @@ public static class Scenes
 		for (int i = 0; i < d.Button.Length; i++) p.m_strButton[i] = d.Button[i];
 		p.m_strClose = d.Close;
 		p.m_nCloseNum = d.CloseNum;
-		p.m_fFade = d.Fade;
+		p.m_fFade = 0.3f;
 		p.m_bCloseChangeBgm = d.CloseChangeBgm;
 		p.m_bShortcut = d.Shortcut;
-		Fill(p, d);
+		SceneFill.Fill(p, d.Lengths, d.Carries);
 		d.Setup?.Invoke(p);
-		LinkTouch(go);
-	}
-
-	/// <summary>Scene references to the Touch object: every unset public Touch field under the page and Touch.</summary>
-	static void LinkTouch(GameObject page)
-	{
-		GameObject g = GameObject.Find("Touch");
-		if (g == null) return;
-		Touch touch = g.GetComponent<Touch>();
-		foreach (GameObject root in new[] { page, g })
-			foreach (MonoBehaviour m in root.GetComponentsInChildren<MonoBehaviour>(true))
-				foreach (var f in m.GetType().GetFields().Where(f => f.FieldType == typeof(Touch) && f.GetValue(m) == null))
-					f.SetValue(m, touch);
 	}
 
 	/// <summary>Fresh child controls of a list (ObjectList, ValueList, a table of animators).</summary>
@@ -366,12 +345,6 @@ public static class Scenes
 			a.endValueFloat = id == "fadein" ? 1 : 0;
 			a.endValueV3 = new Vector3(0.2f, 0.2f, 0);
 		}
-	}
-
-	/// <summary>A scenario's SendMessage command, as the scenario engine hands it on ("StartType 1 0").</summary>
-	public static AdvCommandSendMessage Command(string line)
-	{
-		return new AdvCommandSendMessage(line);
 	}
 }
 

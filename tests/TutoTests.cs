@@ -210,7 +210,7 @@ public class TutoTests : GameTest
 	{
 		StartHome();
 		PageTuto t = Tuto(part);
-		bool wait = Scenes.Command(command).Send(t.gameObject);
+		bool wait = new Utage.AdvCommandSendMessage(command).Send(t.gameObject);
 		Do("wait 1");
 		Assert.Equal(command == "InputFileld", wait);
 		Assert.Equal(error, Engine.Errors.Select(e => e.GetType()).Distinct().SingleOrDefault());
