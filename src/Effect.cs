@@ -5,22 +5,18 @@ using UnityEngine;
 /// </summary>
 public class Effect : MonoBehaviour
 {
-	bool m_bRun;
-
 	public void Run()
 	{
-		m_bRun = true;
 		gameObject.SetActive(true);
 	}
 
 	public void Stop()
 	{
-		m_bRun = false;
 		gameObject.SetActive(false);
 	}
 
 	public bool IsRun()
 	{
-		return m_bRun;
+		return gameObject.activeSelf;
 	}
 }
