@@ -45,16 +45,12 @@ public static class C
 
 	public static void SetLocalX(Transform t, float x)
 	{
-		Vector3 pos = t.localPosition;
-		pos.x = x;
-		t.localPosition = pos;
+		SetLocalPosition(t, x, t.localPosition.y);
 	}
 
 	public static void SetLocalY(Transform t, float y)
 	{
-		Vector3 pos = t.localPosition;
-		pos.y = y;
-		t.localPosition = pos;
+		SetLocalPosition(t, t.localPosition.x, y);
 	}
 
 	public static void SetSizeDelta(RectTransform rt, float x, float y)
