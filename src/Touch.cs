@@ -898,25 +898,15 @@ public class Touch : MonoBehaviour
 		return data.Sum(d => d.Count(l => l.nClear > 0 && l.nData >= nSpeed));
 	}
 
-	// Progress over all achievements in tenths of a percent
+	// Achievements reached, in tenths of a percent of all
 	public int GetAchievePer()
 	{
-		int nSum = 0;
-		int nNum = 0;
-		for (int i = 0; i < Achieve.MAX_ACHIEVE; i++)
-		{
-			if (m_Achieve.IsExist(i))
-			{
-				nSum += GetAchievePass(i) * 1000 / m_Achieve.Num(i);
-				nNum++;
-			}
-		}
-		return nSum / nNum;
+		return m_User.m_bAchieve.Count(b => b) * 1000 / Enumerable.Range(0, Achieve.MAX_ACHIEVE).Count(m_Achieve.IsExist);
 	}
 
-	// Cat power: every touch, and ten for each cat touch clear
+	// Cat power: the cat touches
 	public int GetPower()
 	{
-		return m_User.m_nCatTouch + 10 * (m_User.m_nPhotoClear.Sum() + m_User.m_nIllustClear.Sum());
+		return m_User.m_nCatTouch;
 	}
 }

@@ -112,11 +112,11 @@ public class CatTests : GameTest
 		u.m_SpeedData[0].nScore = 250;
 		u.m_nRankingData[0] = 20;
 		u.m_nRankingData[1] = 200;
-		u.m_nRankingData[2] = 60;
+		u.m_nRankingData[2] = 30;
 		string s = Do("click 4");
 		Assert.Equal("Menu", Front);
-		// tutorial 1000, touches 80+13+4, clears 33+10, achievements 200+83+50: 1473 over 38
-		Assert.Contains("[Menu] | 3.8％ | 250 | 50 | ↑1.8％ | ↑50 |", s);
+		// the tutorial achievement: 1 of 38
+		Assert.Contains("[Menu] | 2.6％ | 250 | 40 | ↑0.6％ | ↑50 | ↑10 |", s);
 
 		StringWriter log = new StringWriter();
 		Debug.Out = log;
