@@ -14,7 +14,6 @@ public class Touch : MonoBehaviour
 {
 	const int VERSION = 100;		// 1.00
 	const int ALPHA_NUM = 41;		// A-Z, 0-9, - ! ? , .
-	const int ROME_NUM = 200;		// kana IDs of the romaji table
 	const int CAT_NUM = 6;			// cats on the home page
 	const int BKGND_NUM = 30;		// three setting pages of ten
 	const float BGM_FADE = 1.0f;
@@ -49,7 +48,7 @@ public class Touch : MonoBehaviour
 
 	int[] m_nCatID = new int[CAT_NUM];
 	int[] m_nSpeedData = new int[6];	// speed and accuracy of the three speed test stages
-	string m_strHighTitle = "";
+	string m_strHighTitle;
 	string m_strWeakKey = "";
 	string m_strBgm = "";
 	int m_nBgmType;
@@ -68,8 +67,8 @@ public class Touch : MonoBehaviour
 	public int SelTab { get; set; }
 	public int SelItem { get; set; }
 	public int SpeedStep { get; set; }
-	public int FocusRank { get; set; } = -1;
-	public string Comment { get; set; } = "";
+	public int FocusRank { get; set; }
+	public string Comment { get; set; }
 	public int Version { get { return VERSION; } }
 	public ExcelData Excel { get { return m_Excel; } }
 	public Sprite Bkgnd { get { return m_sptBkgnd; } }
@@ -99,18 +98,13 @@ public class Touch : MonoBehaviour
 		}
 		m_WordInfo = m_WordInfo.OrderBy(w => w.nLength).ToArray();
 
-		// Romaji table: line i is kana ID i, TAB-separated
-		string[] str = LoadText("Data/rome").Split('\n');
-		m_strRome = new string[ROME_NUM][];
-		for (int i = 0; i < ROME_NUM; i++)
-		{
-			m_strRome[i] = (i < str.Length && str[i].Length > 0) ? str[i].Split('\t') : new string[0];
-		}
+		// Romaji table: line i is kana ID i, TAB-separated; kana keys "key TAB kana"
+		m_strRome = LoadText("Data/rome").Split('\n').Select(s => s.Split('\t')).ToArray();
 		foreach (string s in LoadText("Data/kana").Split('\n'))
 		{
 			if (s.Length > 2)
 			{
-				m_KanaData[s[0]] = s.Split('\t')[1][0];
+				m_KanaData[s[0]] = s[2];
 			}
 		}
 		m_strKana = Sentences(LoadText("Data/japanese"));
@@ -132,7 +126,6 @@ public class Touch : MonoBehaviour
 		m_HighText2 = Blocks("Data/high2");
 
 		m_Notice = m_gNotice.GetComponent<Notice>();
-		m_Notice.m_Touch = this;
 
 		// Effect slots, then the Auto preset saved by the Effekseer page
 		EfkPlayer.Start();
