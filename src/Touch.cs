@@ -709,25 +709,16 @@ public class Touch : MonoBehaviour
 	public int GetScore()
 	{
 		int n = SpeedStep + 1;
-		return Speed(n) * Per(n) / 100;
+		return Average(n, 0) * Average(n, 1) / 100;
 	}
 
-	int Speed(int n)
+	// Average over the first n stages of their speed (0) or accuracy (1)
+	int Average(int n, int nData)
 	{
 		int nSum = 0;
 		for (int i = 0; i < n; i++)
 		{
-			nSum += m_nSpeedData[i * 2];
-		}
-		return nSum / n;
-	}
-
-	int Per(int n)
-	{
-		int nSum = 0;
-		for (int i = 0; i < n; i++)
-		{
-			nSum += m_nSpeedData[i * 2 + 1];
+			nSum += m_nSpeedData[i * 2 + nData];
 		}
 		return nSum / n;
 	}
@@ -767,8 +758,8 @@ public class Touch : MonoBehaviour
 					data[i] = data[i - 1];
 				}
 				data[FocusRank] = new RecordData();
-				data[FocusRank].nSpeed = Speed(3);
-				data[FocusRank].nPer = Per(3);
+				data[FocusRank].nSpeed = Average(3, 0);
+				data[FocusRank].nPer = Average(3, 1);
 				data[FocusRank].nScore = nScore;
 				data[FocusRank].time = DateTime.Now;
 			}
