@@ -147,7 +147,7 @@ public class Touch : MonoBehaviour
 
 	string LoadText(string path)
 	{
-		return Resources.Load<TextAsset>(path).text.Replace("\r", "");
+		return Resources.Load<TextAsset>(path).text;
 	}
 
 	// Sentences joined by '$', each without its leading and trailing newline
