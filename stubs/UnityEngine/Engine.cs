@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -13,7 +12,6 @@ namespace UnityEngine
 	{
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<MonoBehaviour> s_PendingAwake = new List<MonoBehaviour>();
-		static readonly List<KeyValuePair<float, Action>> s_Later = new List<KeyValuePair<float, Action>>();
 		static readonly List<Action<float>> s_Updaters = new List<Action<float>>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static int s_nDeferAwake;
@@ -30,7 +28,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in GameObject.s_Roots.ToArray()) g.DestroyTree();
 			GameObject.s_Roots.Clear();
-			s_Behaviours.Clear(); s_PendingAwake.Clear(); s_Later.Clear(); s_Updaters.Clear();
+			s_Behaviours.Clear(); s_PendingAwake.Clear(); s_Updaters.Clear();
 			s_nDeferAwake = 0;
 			Errors.Clear();
 			QuitRequested = false;
@@ -46,15 +44,12 @@ namespace UnityEngine
 		/// that is already there does nothing, so a tween engine can add itself again after a Reset.</summary>
 		public static void AddUpdater(Action<float> update) { if (!s_Updaters.Contains(update)) s_Updaters.Add(update); }
 
-		internal static void Later(float seconds, Action a) { s_Later.Add(new KeyValuePair<float, Action>(Time.time + seconds, a)); }
-
 		/// <summary>One frame of the player loop.</summary>
 		public static void Step(float dt = FRAME)
 		{
 			Time.Advance(dt);
 			Input.BeginFrame();
 			SceneManagement.SceneManager.BuildPending();
-			foreach (var l in s_Later.Where(l => l.Key <= Time.time).ToArray()) { s_Later.Remove(l); l.Value(); }
 			foreach (MonoBehaviour b in Live()) if (!b.m_bStarted && b.m_bAwoken) { b.m_bStarted = true; Call(b, "Start", null); }
 			foreach (MonoBehaviour b in Live()) if (b.m_bStarted) Call(b, "Update", null);
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
@@ -179,7 +174,6 @@ namespace UnityEngine
 				if (w is WaitForSeconds) { if (Time.time < co.m_fUntil) return; }
 				else if (w is AsyncOperation op) { if (!op.isDone) return; }
 				else if (w is Coroutine sub) { if (!sub.m_bDone) return; }
-				else if (w is CustomYieldInstruction cy) { if (cy.keepWaiting) return; }
 				else if (w != null && co.m_nFrame >= Time.frameCount) return;
 				co.m_Wait = null;
 				IEnumerator top = co.m_Stack.Peek();
@@ -193,7 +187,7 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.m_Stack.Push(nested); continue; }
+				if (y is IEnumerator nested) { co.m_Stack.Push(nested); continue; }
 				if (y is WaitForSeconds ws) co.m_fUntil = Time.time + ws.m_fSeconds;
 				co.m_Wait = y ?? Coroutine.s_Frame;
 				co.m_nFrame = Time.frameCount;

@@ -11,34 +11,26 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
 		public static float realtimeSinceStartup { get { return time; } }
-		public static float unscaledTime { get { return time; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float timeScale = 1;
 		public static int frameCount { get; private set; }
 		internal static void Advance(float dt) { deltaTime = dt; time += dt; frameCount++; }
-		internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; timeScale = 1; }
+		internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Exclaim = 33, Quote = 39,
-		Comma = 44, Minus = 45, Period = 46, Slash = 47,
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Comma = 44, Minus = 45, Period = 46, Slash = 47,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		Colon = 58, Semicolon = 59, Equals = 61, Question = 63, At = 64, LeftBracket = 91, Backslash = 92, RightBracket = 93,
-		Caret = 94, Underscore = 95, BackQuote = 96,
+		Colon = 58, Semicolon = 59, At = 64, LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279,
-		PageUp = 280, PageDown = 281, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+		UpArrow = 273, DownArrow = 274, PageUp = 280, PageDown = 281, F5 = 286, F11 = 292, F12 = 293,
+		RightShift = 303, LeftShift = 304
 	}
 
-	public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8, ValidateCommand = 13, ExecuteCommand = 14, Used = 12 }
+	public enum EventType { KeyDown = 4, KeyUp = 5, Layout = 8, ValidateCommand = 13, ExecuteCommand = 14 }
 
 	[Flags]
-	public enum EventModifiers { None = 0, Shift = 1, Control = 2, Alt = 4, Command = 8, Numeric = 16, CapsLock = 32, FunctionKey = 64 }
+	public enum EventModifiers { None = 0, Shift = 1, FunctionKey = 64 }
 
 	public class Event
 	{
@@ -54,9 +46,7 @@ namespace UnityEngine
 		public Event() { }
 		public Event(Event other) { type = other.type; keyCode = other.keyCode; character = other.character; modifiers = other.modifiers; }
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool shift { get { return (modifiers & EventModifiers.Shift) != 0; } }
 		public bool functionKey { get { return (modifiers & EventModifiers.FunctionKey) != 0; } }
-		public void Use() { type = EventType.Used; }
 
 		/// <summary>Takes the next event of this frame's queue into outEvent; false when none is left.</summary>
 		public static bool PopEvent(Event outEvent)
@@ -79,15 +69,11 @@ namespace UnityEngine
 		static readonly bool[] s_NextMouse = new bool[3];
 		public static string inputString { get; private set; } = "";
 		public static Vector3 mousePosition;
-		public static string compositionString { get { return ""; } }
-		public static IMECompositionMode imeCompositionMode;
 
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return s_Mouse[button]; }
-		public static bool GetMouseButton(int button) { return s_Mouse[button]; }
-		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 
 		// ---- the host's side ----
 		/// <summary>A key goes down at the next frame (with the character it types, 0 for none) and is held for the given seconds.</summary>
@@ -161,6 +147,4 @@ namespace UnityEngine
 			inputString = "";
 		}
 	}
-
-	public enum IMECompositionMode { Auto, On, Off }
 }

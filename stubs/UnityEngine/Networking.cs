@@ -5,13 +5,13 @@ using System.Net.Http;
 
 namespace UnityEngine.Networking
 {
-	public class DownloadHandler { public string text { get; internal set; } = ""; public byte[] data { get; internal set; } }
+	public class DownloadHandler { public string text { get; internal set; } = ""; }
 
-	public class UnityWebRequestAsyncOperation : AsyncOperation { public UnityWebRequest webRequest { get; internal set; } }
+	public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
 	public class UnityWebRequest : IDisposable
 	{
-		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+		public enum Result { Success, ConnectionError, ProtocolError }
 		static HttpClient s_Client;
 		static string s_strProxy;
 		/// <summary>A client for the http_proxy setting as it is now.</summary>
@@ -26,14 +26,12 @@ namespace UnityEngine.Networking
 			return s_Client;
 		}
 		public string url;
-		public string method = "GET";
 		public int timeout;
 		public long responseCode { get; private set; }
 		public string error { get; private set; }
 		public Result result { get; private set; }
 		public bool isNetworkError { get { return result == Result.ConnectionError; } }
 		public bool isHttpError { get { return result == Result.ProtocolError; } }
-		public bool isDone { get { return result != Result.InProgress; } }
 		public DownloadHandler downloadHandler = new DownloadHandler();
 
 		public static UnityWebRequest Get(string url) { return new UnityWebRequest { url = url }; }
@@ -45,9 +43,7 @@ namespace UnityEngine.Networking
 				using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout > 0 ? timeout : 30));
 				using HttpResponseMessage r = Client().GetAsync(url, cts.Token).GetAwaiter().GetResult();
 				responseCode = (long)r.StatusCode;
-				byte[] body = r.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-				downloadHandler.data = body;
-				downloadHandler.text = System.Text.Encoding.UTF8.GetString(body);
+				downloadHandler.text = System.Text.Encoding.UTF8.GetString(r.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult());
 				result = r.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
 				if (!r.IsSuccessStatusCode) error = "HTTP/1.1 " + responseCode + " " + r.ReasonPhrase;
 			}
@@ -56,7 +52,7 @@ namespace UnityEngine.Networking
 				result = Result.ConnectionError;
 				error = e.Message;
 			}
-			UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation { webRequest = this };
+			UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
 			op.Done();
 			return op;
 		}

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -22,23 +21,16 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return ReferenceEquals(this, o); }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return GetHashCode(); }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0); }
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
 			if (obj == null) return;
-			if (t > 0) { Engine.Later(t, () => Destroy(obj, 0)); return; }
 			if (obj is GameObject go) go.DestroyTree();
 			else if (obj is Component c && !(c is Transform)) c.gameObject.RemoveComponent(c);
 			else obj.m_bDestroyed = true;
 		}
-		public static void DestroyImmediate(Object obj) { Destroy(obj, 0); }
-		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -54,7 +46,7 @@ namespace UnityEngine
 			T o = Instantiate(original, null);
 			Transform t = (o as GameObject)?.transform ?? (o as Component).transform;
 			t.position = position;
-			t.rotation = rotation;
+			t.localRotation = rotation;
 			return o;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -80,10 +72,7 @@ namespace UnityEngine
 		internal Func<GameObject> m_Prefab;     // set on a prefab template: how to build a fresh copy
 		internal SceneManagement.Scene m_Scene;
 		bool m_bActive = true;
-		public string tag = "Untagged";
-		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -96,7 +85,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)m_Components[0]; } }
-		public RectTransform rectTransform { get { return (RectTransform)m_Components[0]; } }
 		public bool activeSelf { get { return m_bActive; } }
 		public bool activeInHierarchy
 		{
@@ -108,8 +96,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public GameObject gameObject { get { return this; } }
-		public SceneManagement.Scene scene { get { return transform.root.gameObject.m_Scene; } }
 
 		public void SetActive(bool value)
 		{
@@ -126,8 +112,6 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_GameObject = this;
 			m_Components.Add(c);
-			foreach (RequireComponentAttribute r in type.GetCustomAttributes(typeof(RequireComponentAttribute), true))
-				if (GetComponent(r.m_Type) == null) AddComponent(r.m_Type);
 			Engine.Added(c);
 			return c;
 		}
@@ -165,15 +149,6 @@ namespace UnityEngine
 			list.AddRange(m_Components.OfType<T>());
 			foreach (Transform t in transform.m_Children.ToArray()) t.gameObject.Collect(list, includeInactive);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
 
 		/// <summary>The first active object in the world with this name.</summary>
 		public static GameObject Find(string name)
@@ -192,9 +167,7 @@ namespace UnityEngine
 				foreach (GameObject g in t.gameObject.Tree()) yield return g;
 		}
 
-		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value, SendMessageOptions options)
+		public void SendMessage(string method, object value)
 		{
 			foreach (Component c in m_Components.ToArray())
 				if (c is MonoBehaviour) Engine.Call(c, method, value);
@@ -222,32 +195,17 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public class RequireComponentAttribute : Attribute
-	{
-		internal Type m_Type;
-		public RequireComponentAttribute(Type type) { m_Type = type; }
-	}
-
 	public class Component : Object
 	{
 		internal GameObject m_GameObject;
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }
 		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string method) { m_GameObject.SendMessage(method); }
-		public void SendMessage(string method, object value) { m_GameObject.SendMessage(method, value); }
 	}
 
 	public class Behaviour : Component
@@ -266,21 +224,12 @@ namespace UnityEngine
 		public bool isActiveAndEnabled { get { return m_bEnabled && gameObject.activeInHierarchy; } }
 	}
 
-	public class YieldInstruction { }
-	public class CustomYieldInstruction : IEnumerator
-	{
-		public virtual bool keepWaiting { get { return false; } }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float m_fSeconds;
 		public WaitForSeconds(float seconds) { m_fSeconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_Owner;
 		internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -304,16 +253,7 @@ namespace UnityEngine
 			Engine.Step(co);
 			return co;
 		}
-		public Coroutine StartCoroutine(string method) { return StartCoroutine((IEnumerator)Engine.Call(this, method, null)); }
 		public void StopCoroutine(Coroutine co) { if (co != null) { co.m_bDone = true; m_Coroutines.Remove(co); } }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in m_Coroutines.ToArray())
-				if (co.m_Stack.Contains(routine)) StopCoroutine(co);
-		}
-		public void StopAllCoroutines() { foreach (Coroutine co in m_Coroutines.ToArray()) StopCoroutine(co); }
-		public void Invoke(string method, float time) { Engine.Later(time, () => { if (this != null) Engine.Call(this, method, null); }); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -325,9 +265,7 @@ namespace UnityEngine
 		public Quaternion localRotation = Quaternion.identity;
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value); } }
-		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
-		public Transform GetChild(int index) { return m_Children[index]; }
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
 		public Vector3 position
@@ -337,9 +275,7 @@ namespace UnityEngine
 		}
 		static Vector3 Inverse(Vector3 v) { return new Vector3(v.x == 0 ? 0 : 1 / v.x, v.y == 0 ? 0 : 1 / v.y, v.z == 0 ? 0 : 1 / v.z); }
 		public Vector3 lossyScale { get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); } }
-		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -356,25 +292,14 @@ namespace UnityEngine
 			if (before != after) Engine.ActiveChanged(gameObject, after);
 		}
 		public void SetAsLastSibling() { if (m_Parent != null) { m_Parent.m_Children.Remove(this); m_Parent.m_Children.Add(this); } }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetSiblingIndex(int index) { if (m_Parent != null) { m_Parent.m_Children.Remove(this); m_Parent.m_Children.Insert(Math.Min(index, m_Parent.m_Children.Count), this); } }
-		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-		public Transform Find(string n)
-		{
-			foreach (Transform t in m_Children) if (t.name == n) return t;
-			return null;
-		}
 		public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
-		public void Translate(Vector3 v) { localPosition += v; }
-		public void Rotate(Vector3 euler) { localEulerAngles += euler; }
 	}
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 		public Vector2 offsetMin
 		{
 			get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
@@ -385,8 +310,5 @@ namespace UnityEngine
 			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
 			set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
 		}
-		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
-		public enum Axis { Horizontal, Vertical }
 	}
 }

@@ -9,13 +9,11 @@ using System.Reflection;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Additive }
 
 	public class Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded { get; internal set; }
-		internal readonly List<GameObject> m_Roots = new List<GameObject>();
 		public GameObject[] GetRootGameObjects() { return GameObject.s_Roots.Where(g => g.m_Scene == this).ToArray(); }
 	}
 
@@ -28,13 +26,7 @@ namespace UnityEngine.SceneManagement
 
 		/// <summary>The host's side: what building the named scene does.</summary>
 		public static void Register(string name, Action build) { s_Builders[name] = build; }
-		public static bool IsRegistered(string name) { return s_Builders.ContainsKey(name); }
 		internal static void Reset() { s_Pending.Clear(); s_Loaded.Clear(); s_Building = null; }
-
-		public static int sceneCount { get { return s_Loaded.Count; } }
-		public static Scene GetSceneAt(int i) { return s_Loaded[i]; }
-		public static Scene GetSceneByName(string name) { return s_Loaded.FirstOrDefault(s => s.name == name); }
-		public static Scene GetActiveScene() { return s_Loaded.FirstOrDefault(); }
 
 		public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
 		{
@@ -43,7 +35,6 @@ namespace UnityEngine.SceneManagement
 			s_Pending.Add((new Scene { name = name }, op));
 			return op;
 		}
-		public static AsyncOperation LoadSceneAsync(string name) { return LoadSceneAsync(name, LoadSceneMode.Single); }
 		/// <summary>Builds the scene now (the host's first scene).</summary>
 		public static void LoadScene(string name) { LoadSceneAsync(name, LoadSceneMode.Additive); BuildPending(); }
 
@@ -54,7 +45,6 @@ namespace UnityEngine.SceneManagement
 			{
 				foreach (GameObject g in s.GetRootGameObjects()) Object.Destroy(g);
 				s_Loaded.Remove(s);
-				s.isLoaded = false;
 			}
 			AsyncOperation op = new AsyncOperation();
 			op.Done();
@@ -71,7 +61,6 @@ namespace UnityEngine.SceneManagement
 				Engine.s_nDeferAwake++;
 				try { s_Builders[scene.name](); }
 				finally { Engine.s_nDeferAwake--; s_Building = null; }
-				scene.isLoaded = true;
 				s_Loaded.Add(scene);
 				Engine.Flush();
 				op.Done();
@@ -86,8 +75,6 @@ namespace UnityEngine.SceneManagement
 	/// </summary>
 	public static class SceneFill
 	{
-		static readonly Type[] s_Kinds = { typeof(GameObject), typeof(Transform), typeof(Component) };
-
 		public static void Fill(Component c, Dictionary<string, int> lengths = null, Dictionary<string, Type> carries = null)
 		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -130,7 +117,7 @@ namespace UnityEngine.SceneManagement
 			if (t == typeof(GameObject) || typeof(Transform).IsAssignableFrom(t)) return true;
 			if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract) return false;
 			if (t.Namespace == null) return t.Name != "Touch" && !Below(t, "PageAbstract");
-			string ns = t.Namespace ?? "";
+			string ns = t.Namespace;
 			return ns.StartsWith("UnityEngine.UI") || ns.StartsWith("UnityEngine.EventSystems") || t == typeof(CanvasGroup) || t == typeof(Canvas)
 				|| ns == "DG.Tweening";
 		}

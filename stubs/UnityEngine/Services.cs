@@ -1,5 +1,5 @@
 // Stand-in for Unity's Screen, Application, PlayerPrefs, Debug, JsonUtility, Resources and assets (TextAsset,
-// ScriptableObject, Sprite, Texture2D, AudioClip, Material), and the plain components the game touches (Camera,
+// ScriptableObject, Sprite, Texture2D, AudioClip), and the plain components the game touches (Camera,
 // AudioSource, Animator, MeshRenderer). Text assets come from the game's Resources folder; art and sound are blank
 // placeholders named after their path; prefabs are the ones the host registered. Written for this project.
 using System;
@@ -17,13 +17,11 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static bool fullScreen;
-		public static int width { get; private set; } = 1024;
-		public static int height { get; private set; } = 768;
 		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static void SetResolution(int w, int h, bool full) { fullScreen = full; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, WebGLPlayer = 17 }
 
 	public static class Application
 	{
@@ -33,9 +31,6 @@ namespace UnityEngine
 		/// <summary>The folder whose Resources subfolder holds the game's data.</summary>
 		public static string dataPath = AppContext.BaseDirectory.TrimEnd('/');
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate = 60;
-		public static string version = "1.0";
 		/// <summary>Where OpenURL writes the address (the host's output; tests may read it).</summary>
 		public static System.IO.TextWriter UrlOut = Console.Out;
 		public static void OpenURL(string url) { UrlOut?.WriteLine("OpenURL " + url); Debug.Log("OpenURL " + url); }
@@ -57,15 +52,8 @@ namespace UnityEngine
 			}
 		}
 		internal static void Reset() { s_Data = null; }
-		static void Set(string key, object v) { Data[key] = JsonSerializer.SerializeToElement(v); Save(); }
-		public static void SetInt(string key, int v) { Set(key, v); }
+		public static void SetInt(string key, int v) { Data[key] = JsonSerializer.SerializeToElement(v); Save(); }
 		public static int GetInt(string key, int def = 0) { return Data.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetInt32() : def; }
-		public static void SetFloat(string key, float v) { Set(key, v); }
-		public static float GetFloat(string key, float def = 0) { return Data.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : def; }
-		public static void SetString(string key, string v) { Set(key, v); }
-		public static string GetString(string key, string def = "") { return Data.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : def; }
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { Data.Remove(key); Save(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -78,10 +66,7 @@ namespace UnityEngine
 		/// <summary>Where Debug.Log writes; the host may silence it.</summary>
 		public static TextWriter Out = Console.Error;
 		public static void Log(object message) { Out?.WriteLine(message); }
-		public static void LogWarning(object message) { Out?.WriteLine("warning: " + message); }
-		public static void LogError(object message) { Out?.WriteLine("error: " + message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
+		public static void Assert(bool condition) { if (!condition) Out?.WriteLine("error: Assertion failed"); }
 	}
 
 	/// <summary>JSON of the public and serialisable fields (as Unity, no properties), through System.Text.Json.</summary>
@@ -91,7 +76,6 @@ namespace UnityEngine
 		{
 			Modifiers = { ti => { foreach (JsonPropertyInfo p in ti.Properties.Where(p => p.AttributeProvider is PropertyInfo).ToList()) ti.Properties.Remove(p); } }
 		} };
-		public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), s_Options); }
 		public static string ToJson(object obj, bool pretty) { return JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(s_Options) { WriteIndented = pretty }); }
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, s_Options); }
 		public static object FromJson(string json, Type type) { return JsonSerializer.Deserialize(json, type, s_Options); }
@@ -100,30 +84,22 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
-	}
+	public class ScriptableObject : Object { }
 
-	public class Texture : Object { public int width = 100, height = 100; }
-	public class Texture2D : Texture { }
-	public class Material : Object { public Color color = Color.white; }
+	public class Texture2D : Object { }
 
-	/// <summary>A blank image with a size.</summary>
+	/// <summary>A blank image of 100 x 100 pixels.</summary>
 	public class Sprite : Object
 	{
-		public Rect rect = new Rect(0, 0, 100, 100);
 		public float pixelsPerUnit = 100;
-		public Texture2D texture = new Texture2D();
-		public Bounds bounds { get { return new Bounds { size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0) }; } }
+		public Bounds bounds { get { return new Bounds { size = new Vector3(100 / pixelsPerUnit, 100 / pixelsPerUnit, 0) }; } }
 	}
-	public struct Bounds { public Vector3 center, size; }
+	public struct Bounds { public Vector3 size; }
 
-	/// <summary>A silent sound with a length.</summary>
-	public class AudioClip : Object { public float length = 1; }
+	/// <summary>A silent sound.</summary>
+	public class AudioClip : Object { }
 
 	public static class Resources
 	{
@@ -171,7 +147,7 @@ namespace UnityEngine
 			}
 			else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
 			{
-				if (file != null) o = new TextAsset { text = File.ReadAllText(file), bytes = File.ReadAllBytes(file) };
+				if (file != null) o = new TextAsset { text = File.ReadAllText(file) };
 			}
 			else if (type == typeof(Object)) o = new AudioClip();
 			else if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
@@ -188,64 +164,40 @@ namespace UnityEngine
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation = true;
-		public event Action<AsyncOperation> completed;
-		internal void Done() { isDone = true; completed?.Invoke(this); }
+		internal void Done() { isDone = true; }
 	}
 
-	public class Camera : Behaviour { public static Camera main { get { return Object.FindObjectOfType<Camera>(); } } public Color backgroundColor; }
-	public class Renderer : Component { public int sortingOrder; public string sortingLayerName = ""; public bool enabled = true; public Material material = new Material(); }
-	public class MeshRenderer : Renderer { }
+	public class Camera : Behaviour { public static Camera main { get { return Object.FindObjectOfType<Camera>(); } } }
+	public class MeshRenderer : Component { public int sortingOrder; }
 
 	/// <summary>Plays nothing; keeps what was asked of it.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, time;
-		public bool loop, playOnAwake, mute;
+		public float volume = 1;
+		public bool loop;
 		public bool isPlaying { get; private set; }
 		public int oneShots { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Pause() { isPlaying = false; }
-		public void UnPause() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; time = 0; }
+		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { if (c != null) oneShots++; }
-		public void PlayOneShot(AudioClip c, float v) { PlayOneShot(c); }
 	}
 
-	public class RuntimeAnimatorController : Object { }
 	public class Animator : Behaviour
 	{
-		public RuntimeAnimatorController runtimeAnimatorController;
-		public float speed = 1;
-		readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
-		public string m_strState;
-		public void Play(string state) { m_strState = state; }
-		public void Play(string state, int layer, float time) { m_strState = state; }
-		public void SetTrigger(string name) { m_Params[name] = true; }
-		public void SetBool(string name, bool v) { m_Params[name] = v; }
-		public bool GetBool(string name) { return m_Params.TryGetValue(name, out object v) && (bool)v; }
-		public void SetInteger(string name, int v) { m_Params[name] = v; }
-		public void SetFloat(string name, float v) { m_Params[name] = v; }
+		public void SetTrigger(string name) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Method)] public class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenuAttribute : Attribute { public AddComponentMenuAttribute(string menu) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string h) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 }
 
 namespace UnityEngine.Rendering
 {
 	/// <summary>Stand-in for Unity's rendering namespace, which a game file names and uses nothing of.</summary>
-	public enum BlendMode { Zero, One }
+	public enum BlendMode { }
 }

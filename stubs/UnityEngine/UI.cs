@@ -15,16 +15,12 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> m_Calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-		public void RemoveAllListeners() { m_Calls.Clear(); }
 		public void Invoke() { foreach (UnityAction c in m_Calls.ToArray()) c(); }
 	}
 	public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-		public void RemoveAllListeners() { m_Calls.Clear(); }
 		public void Invoke(T0 arg) { foreach (UnityAction<T0> c in m_Calls.ToArray()) c(arg); }
 	}
 }
@@ -35,54 +31,40 @@ namespace UnityEngine
 	{
 		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 world) { return world; }
 	}
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-	public class Canvas : Behaviour { public Camera worldCamera; public int sortingOrder; public bool overrideSorting; public RenderMode renderMode; public string sortingLayerName = ""; }
-	public class CanvasGroup : Behaviour { public float alpha = 1; public bool interactable = true, blocksRaycasts = true, ignoreParentGroups; }
+	public class Canvas : Behaviour { public Camera worldCamera; public int sortingOrder; }
+	public class CanvasGroup : Behaviour { public float alpha = 1; public bool interactable = true; }
 }
 
 namespace UnityEngine.EventSystems
 {
 	public class UIBehaviour : MonoBehaviour
 	{
-		protected virtual void Awake() { }
-		protected virtual void Start() { }
-		protected virtual void OnEnable() { }
-		protected virtual void OnDisable() { }
-		public virtual bool IsActive() { return isActiveAndEnabled; }
+		public bool IsActive() { return isActiveAndEnabled; }
 	}
-	public interface IEventSystemHandler { }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
-	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IUpdateSelectedHandler { void OnUpdateSelected(BaseEventData eventData); }
 
 	public class BaseEventData
 	{
-		public EventSystem currentInputModule;
-		public bool used { get; private set; }
-		public BaseEventData(EventSystem es) { currentInputModule = es; }
-		public void Use() { used = true; }
-		public GameObject selectedObject { get { return EventSystem.current?.currentSelectedGameObject; } }
+		public BaseEventData(EventSystem es) { }
+		public void Use() { }
 	}
-	public enum InputButton { Left, Right, Middle }
 	public class PointerEventData : BaseEventData
 	{
-		public GameObject pointerPress, pointerEnter, rawPointerPress;
+		public GameObject pointerPress;
 		public Vector2 position;
 		public int pointerId = -1;
-		public InputButton button;
-		public RaycastResult pointerCurrentRaycast;
 		public PointerEventData(EventSystem es) : base(es) { }
 	}
-	public struct RaycastResult { public GameObject gameObject; public float distance; }
+	public struct RaycastResult { public GameObject gameObject; }
 
 	public class EventSystem : UIBehaviour
 	{
 		static EventSystem s_Current;
 		public static EventSystem current { get { return s_Current != null ? s_Current : null; } set { s_Current = value; } }
 		public GameObject currentSelectedGameObject { get; private set; }
-		protected override void OnEnable() { s_Current = this; }
+		void OnEnable() { s_Current = this; }
 		public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
-		public void SetSelectedGameObject(GameObject go, BaseEventData data) { currentSelectedGameObject = go; }
 		/// <summary>Every active graphic under the pointer, front-most first.</summary>
 		public void RaycastAll(PointerEventData data, List<RaycastResult> results)
 		{
@@ -107,7 +89,7 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4 }
+	public enum EventTriggerType { PointerClick = 4 }
 	public class EventTrigger : MonoBehaviour, IPointerClickHandler
 	{
 		public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
@@ -124,7 +106,7 @@ namespace UnityEngine.EventSystems
 	{
 		public static void Click(GameObject go)
 		{
-			PointerEventData data = new PointerEventData(EventSystem.current) { pointerPress = go, rawPointerPress = go };
+			PointerEventData data = new PointerEventData(EventSystem.current) { pointerPress = go };
 			foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
 		}
 	}
@@ -138,60 +120,30 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		public bool raycastTarget = true;
-		public Material material;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-		public virtual void SetAllDirty() { }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
 	}
-	public abstract class MaskableGraphic : Graphic { }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public class Font : Object { }
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text = "";
 		public int fontSize = 14;
-		public FontStyle fontStyle;
-		public TextAnchor alignment;
-		public Font font;
-		public float lineSpacing = 1;
-		public bool supportRichText = true;
-		public float preferredWidth { get { return text.Length * fontSize * 0.6f; } }
-		public float preferredHeight { get { return (text.Count(c => c == '\n') + 1) * fontSize * lineSpacing; } }
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-		public Sprite sprite, overrideSprite;
-		public Type type;
-		public FillMethod fillMethod;
-		public float fillAmount = 1;
-		public bool preserveAspect, fillCenter = true;
-		public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
+		public Sprite sprite;
 	}
-	public class RawImage : MaskableGraphic { public Texture texture; }
 
-	public abstract class BaseMeshEffect : UIBehaviour { }
-	public class Shadow : BaseMeshEffect { public Color effectColor = new Color(0, 0, 0, 0.5f); public Vector2 effectDistance = new Vector2(1, -1); }
-	public class Outline : Shadow { }
+	public class Outline : UIBehaviour { }
 
-	public struct ColorBlock
-	{
-		public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-		public float colorMultiplier, fadeDuration;
-		public static ColorBlock defaultColorBlock { get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, selectedColor = Color.white, disabledColor = Color.white, colorMultiplier = 1, fadeDuration = 0.1f }; } }
-	}
+	public struct ColorBlock { public Color normalColor; }
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
 		public Graphic targetGraphic;
-		public ColorBlock colors = ColorBlock.defaultColorBlock;
+		public ColorBlock colors;
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
-		public bool IsInteractable() { return interactable; }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -205,7 +157,6 @@ namespace UnityEngine.UI
 	{
 		public class ToggleEvent : UnityEvent<bool> { }
 		public ToggleEvent onValueChanged = new ToggleEvent();
-		public Graphic graphic;
 		ToggleGroup m_Group;
 		internal bool m_bOn;
 		public ToggleGroup group
@@ -218,10 +169,9 @@ namespace UnityEngine.UI
 		void Set(bool value, bool notify)
 		{
 			if (m_bOn == value) return;
-			// The last toggle on in a group that can't be all off stays on.
-			if (!value && m_Group != null && !m_Group.allowSwitchOff && m_Group.m_Toggles.Count(t => t.m_bOn) <= 1) return;
+			// The last toggle on in a group stays on.
+			if (!value && m_Group != null && m_Group.m_Toggles.Count(t => t.m_bOn) <= 1) return;
 			m_bOn = value;
-			if (graphic != null) graphic.enabled = value;
 			if (value) m_Group?.NotifyToggleOn(this, notify);
 			if (notify) onValueChanged.Invoke(value);
 		}
@@ -232,22 +182,12 @@ namespace UnityEngine.UI
 	}
 	public class ToggleGroup : UIBehaviour
 	{
-		public bool allowSwitchOff;
 		internal readonly List<Toggle> m_Toggles = new List<Toggle>();
 		public void NotifyToggleOn(Toggle t, bool notify = true)
 		{
 			foreach (Toggle o in m_Toggles.ToArray())
-				if (o != t && o.isOn) { o.m_bOn = false; if (o.graphic != null) o.graphic.enabled = false; if (notify) o.onValueChanged.Invoke(false); }
+				if (o != t && o.isOn) { o.m_bOn = false; if (notify) o.onValueChanged.Invoke(false); }
 		}
-		public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-		public void SetAllTogglesOff()
-		{
-			bool keep = allowSwitchOff;
-			allowSwitchOff = true;
-			foreach (Toggle t in m_Toggles.ToArray()) t.isOn = false;
-			allowSwitchOff = keep;
-		}
-		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
 	}
 
 	public class Slider : Selectable
@@ -256,7 +196,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged = new SliderEvent();
 		public float minValue = 0, maxValue = 1;
 		public bool wholeNumbers;
-		public RectTransform fillRect, handleRect;
 		float m_fValue;
 		public float value
 		{
@@ -270,22 +209,13 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		public void SetValueWithoutNotify(float v) { m_fValue = Mathf.Clamp(v, minValue, maxValue); }
 	}
 
-	public class ScrollRect : UIBehaviour
-	{
-		public RectTransform content, viewport;
-		public float verticalNormalizedPosition = 1, horizontalNormalizedPosition;
-		public bool vertical = true, horizontal;
-		public float scrollSensitivity = 1;
-		public Vector2 normalizedPosition { get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); } set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; } }
-		public void StopMovement() { }
-	}
+	public class ScrollRect : UIBehaviour { public float verticalNormalizedPosition = 1; }
 
 	public class Dropdown : Selectable
 	{
-		public class OptionData { public string text; public Sprite image; public OptionData() { } public OptionData(string text) { this.text = text; } }
+		public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
 		public class DropdownEvent : UnityEvent<int> { }
 		public List<OptionData> options = new List<OptionData>();
 		public DropdownEvent onValueChanged = new DropdownEvent();
@@ -307,20 +237,14 @@ namespace UnityEngine.UI
 		public void RefreshShownValue() { if (captionText != null) captionText.text = options.Count > m_nValue ? options[m_nValue].text : ""; }
 		public void ClearOptions() { options.Clear(); m_nValue = 0; RefreshShownValue(); }
 		public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
-		public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
 	}
 
 	/// <summary>A single text field edited by the key events of the frame while it is selected.</summary>
 	public class InputField : Selectable, IUpdateSelectedHandler, IPointerClickHandler
 	{
 		public enum EditState { Continue, Finish }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-		public class OnChangeEvent : UnityEvent<string> { }
 		public class SubmitEvent : UnityEvent<string> { }
-		public Text textComponent, placeholder;
-		public int characterLimit;
-		public LineType lineType;
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
+		public Text textComponent;
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		protected string m_Text = "";
 		protected int caretPositionInternal, caretSelectPositionInternal;
@@ -345,17 +269,13 @@ namespace UnityEngine.UI
 				if (hi > lo) m_Text = m_Text.Remove(lo, hi - lo);
 				else if (lo > 0) m_Text = m_Text.Remove(--lo, 1);
 				caretPositionInternal = caretSelectPositionInternal = lo;
-				onValueChanged.Invoke(m_Text);
 				return EditState.Continue;
 			}
-			if (e.keyCode == KeyCode.Return && lineType != LineType.MultiLineNewline) return EditState.Finish;
-			if (e.keyCode == KeyCode.Escape) return EditState.Finish;
+			if (e.keyCode == KeyCode.Return || e.keyCode == KeyCode.Escape) return EditState.Finish;
 			char c = e.character;
-			if (c == '\0' || (char.IsControl(c) && c != '\n')) return EditState.Continue;
-			if (characterLimit > 0 && m_Text.Length - (hi - lo) >= characterLimit) return EditState.Continue;
+			if (char.IsControl(c)) return EditState.Continue;
 			m_Text = m_Text.Remove(lo, hi - lo).Insert(lo, c.ToString());
 			caretPositionInternal = caretSelectPositionInternal = lo + 1;
-			onValueChanged.Invoke(m_Text);
 			return EditState.Continue;
 		}
 
@@ -375,8 +295,8 @@ namespace UnityEngine.UI
 		protected virtual void LateUpdate() { }
 	}
 
-	/// <summary>The parts a control carries in a scene: a button's image and label, a toggle's check mark, a
-	/// dropdown's caption, an input field's text.</summary>
+	/// <summary>The parts a control carries in a scene: a control's image, a button's or toggle's label, a dropdown's
+	/// caption, an input field's text.</summary>
 	public static class Defaults
 	{
 		public static Component Add(GameObject go, System.Type t)
@@ -388,27 +308,11 @@ namespace UnityEngine.UI
 			switch (c)
 			{
 				case Button _: Label("Text"); break;
-				case Toggle tg:
-					GameObject check = new GameObject("Checkmark");
-					check.transform.SetParent(go.transform, false);
-					tg.graphic = check.AddComponent<Image>();
-					tg.graphic.enabled = false;
-					Label("Label");
-					break;
+				case Toggle _: Label("Label"); break;
 				case Dropdown d: d.captionText = Label("Label"); break;
 				case InputField f: f.textComponent = Label("Text"); break;
-				case ScrollRect sr:
-					GameObject content = new GameObject("Content");
-					content.transform.SetParent(go.transform, false);
-					sr.content = content.GetComponent<RectTransform>();
-					break;
 			}
 			return c;
 		}
 	}
-}
-
-namespace UnityEngine
-{
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
