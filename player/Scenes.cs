@@ -360,7 +360,6 @@ public static class Scenes
 		{
 			DOTweenAnimation a = c.gameObject.AddComponent<DOTweenAnimation>();
 			a.id = id;
-			a.autoPlay = false;
 			a.duration = 0.3f;
 			a.animationType = id.StartsWith("fade") ? DOTweenAnimationType.Fade : id == "shake" ? DOTweenAnimationType.ShakePosition : DOTweenAnimationType.PunchScale;
 			a.endValueFloat = id == "fadein" ? 1 : 0;

@@ -10,9 +10,9 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
 	public delegate void TweenCallback();
-	public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, OutBack }
+	public enum Ease { Linear, InQuad, OutQuad, OutCubic, OutBack }
 	public enum LoopType { Restart, Yoyo }
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+	public enum RotateMode { Fast }
 
 	public abstract class Tween
 	{
@@ -110,8 +110,6 @@ namespace DG.Tweening
 			{
 				case Ease.Linear: return p;
 				case Ease.InQuad: return p * p;
-				case Ease.InOutQuad: return p < 0.5f ? 2 * p * p : 1 - 2 * q * q;
-				case Ease.InCubic: return p * p * p;
 				case Ease.OutCubic: return 1 - q * q * q;
 				case Ease.OutBack: return 1 + q * q * (1.70158f - 2.70158f * q);
 				default: return 1 - q * q;   // OutQuad, DOTween's default
@@ -141,16 +139,11 @@ namespace DG.Tweening
 			t.m_bKilled = true;
 			DOTween.s_Running.Remove(t);
 		}
-		public static T Play<T>(this T t) where T : Tween
-		{
-			if (t != null && !t.m_bKilled && !t.m_bDone && !DOTween.s_Running.Contains(t)) DOTween.s_Running.Add(t);
-			return t;
-		}
 		internal static void Restart(this Tween t)
 		{
 			if (t.m_bKilled) return;
 			t.Rewind();
-			t.Play();
+			if (!DOTween.s_Running.Contains(t)) DOTween.s_Running.Add(t);
 		}
 	}
 
@@ -175,10 +168,6 @@ namespace DG.Tweening
 		public static Tweener DOFade(this Graphic g, float endValue, float duration)
 		{
 			return DOTween.To(g, duration, () => { float a = g.color.a; return f => g.color.a = a + (endValue - a) * f; });
-		}
-		public static Tweener DOFade(this CanvasGroup g, float endValue, float duration)
-		{
-			return DOTween.To(g, duration, () => { float a = g.alpha; return f => g.alpha = a + (endValue - a) * f; });
 		}
 		/// <summary>A push out and back that dies down (punch on scale, shake on position).</summary>
 		internal static Tweener DOWobble(this Transform t, Vector3 strength, float duration, bool position)
