@@ -1,6 +1,6 @@
-// Stand-in for the Effekseer runtime, a particle effect player: nothing is drawn, the state is kept. A played effect
-// gives a handle holding its place, rotation, scale, colour and speed; it exists for EffekseerSystem.Length seconds
-// of the simulated clock (times its speed) or until it is stopped. Written for this project; not Effekseer's code.
+// Stand-in for the Effekseer runtime, a particle effect player: nothing is drawn. A played effect gives a handle with
+// its speed; it exists for EffekseerSystem.Length seconds of the simulated clock (times its speed) or until it is
+// stopped. Written for this project; not Effekseer's code.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,26 +13,21 @@ namespace Effekseer
 	{
 		internal float m_fStart;
 		internal bool m_bStopped;
-		public EffekseerEffectAsset effect { get; internal set; }
-		public Vector3 position { get; internal set; }
-		public Quaternion rotation { get; private set; } = Quaternion.identity;
-		public Vector3 scale { get; private set; } = Vector3.one;
-		public Color color { get; private set; } = Color.white;
 		public float speed = 1;
 		public bool exists
 		{
 			get { float t = Time.time - m_fStart; return !m_bStopped && t >= 0 && t * speed < EffekseerSystem.Length; }
 		}
-		public void SetRotation(Quaternion r) { rotation = r; }
-		public void SetScale(Vector3 s) { scale = s; }
-		public void SetAllColor(Color c) { color = c; }
+		public void SetRotation(Quaternion r) { }
+		public void SetScale(Vector3 s) { }
+		public void SetAllColor(Color c) { }
 		public void Stop() { m_bStopped = true; }
 	}
 
 	public static class EffekseerSystem
 	{
 		/// <summary>Seconds an effect plays at speed 1.</summary>
-		public static float Length = 1;
+		public const float Length = 1;
 		static readonly List<EffekseerHandle> s_Handles = new List<EffekseerHandle>();
 		/// <summary>The handle of the effect played last (the host and tests read it).</summary>
 		public static EffekseerHandle Last { get; private set; }
@@ -41,7 +36,7 @@ namespace Effekseer
 		public static EffekseerHandle PlayEffect(EffekseerEffectAsset effect, Vector3 location)
 		{
 			s_Handles.RemoveAll(h => !h.exists);
-			Last = new EffekseerHandle { effect = effect, position = location, m_fStart = Time.time, m_bStopped = effect == null };
+			Last = new EffekseerHandle { m_fStart = Time.time, m_bStopped = effect == null };
 			s_Handles.Add(Last);
 			return Last;
 		}

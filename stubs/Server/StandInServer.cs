@@ -12,7 +12,7 @@ using System.Threading;
 
 public class StandInServer : IDisposable
 {
-	class Entry { public string name, comment; public int achieve, score, power; }
+	class Entry { public string comment; public int achieve, score, power; }
 
 	readonly TcpListener m_Listener;
 	readonly Dictionary<string, Entry> m_Entries = new Dictionary<string, Entry>();
@@ -65,7 +65,7 @@ public class StandInServer : IDisposable
 		int Num(string k) { int.TryParse(Get(k), out int v); return v; }
 		if (Get("action") != "true") return "ranking";
 		if (Get("name").Trim().Length == 0 || Get("id").Length == 0) return "[ERROR]\nname or id is missing";
-		Entry e = new Entry { name = Get("name"), comment = Get("comment"), achieve = Num("achieve"), score = Num("score"), power = Num("power") };
+		Entry e = new Entry { comment = Get("comment"), achieve = Num("achieve"), score = Num("score"), power = Num("power") };
 		// The game's check sum of what it sends.
 		if (Num("password") != e.achieve * 3 + e.power * 2 + e.score * 3 + Num("speed") * 2 + Num("per") * 4 + 1823) return "[ERROR]\nthe record does not add up";
 		m_Entries.TryGetValue(Get("id"), out Entry old);

@@ -21,10 +21,10 @@ namespace Utage
 		public void JumpScenario(string label) { ScenarioLabel = label; }
 	}
 
-	/// <summary>A scenario's SendMessage command: Name and its arguments Arg2, Arg3, Arg4.</summary>
+	/// <summary>A scenario's SendMessage command: Name and its arguments Arg2, Arg3.</summary>
 	public class AdvCommandSendMessage
 	{
-		public string Name, Arg2, Arg3, Arg4;
+		public string Name, Arg2, Arg3;
 		public bool IsWait { get; set; } = true;
 
 		/// <summary>From the command's text: "StartType 1 0" gives Name "StartType", Arg2 "1", Arg3 "0"; missing
@@ -33,7 +33,7 @@ namespace Utage
 		{
 			string[] a = (text ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			string At(int i) { return i < a.Length ? a[i] : ""; }
-			Name = At(0); Arg2 = At(1); Arg3 = At(2); Arg4 = At(3);
+			Name = At(0); Arg2 = At(1); Arg3 = At(2);
 		}
 		/// <summary>Delivers the command to the receivers on the object as the scenario does (OnDoCommand, then
 		/// OnWait); true while the scenario would keep waiting.</summary>
@@ -55,7 +55,7 @@ namespace Utage
 	/// <summary>The message window's manager: no window is shown; input only marks IsInputTrig.</summary>
 	public class AdvUguiManager : MonoBehaviour
 	{
-		public enum UiStatus { Default, Backlog, Hide }
+		public enum UiStatus { Default }
 		public AdvEngine engine;
 		public bool disableMouseWheelBackLog;
 		public AdvEngine Engine { get { if (engine == null) engine = GetComponent<AdvEngine>() ?? gameObject.AddComponent<AdvEngine>(); return engine; } }
