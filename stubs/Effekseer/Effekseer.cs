@@ -21,7 +21,6 @@ namespace Effekseer
 		public void SetRotation(Quaternion r) { }
 		public void SetScale(Vector3 s) { }
 		public void SetAllColor(Color c) { }
-		public void Stop() { m_bStopped = true; }
 	}
 
 	public static class EffekseerSystem
@@ -42,7 +41,7 @@ namespace Effekseer
 		}
 		public static void StopAllEffects()
 		{
-			foreach (EffekseerHandle h in s_Handles) h.Stop();
+			foreach (EffekseerHandle h in s_Handles) h.m_bStopped = true;
 			s_Handles.Clear();
 		}
 	}

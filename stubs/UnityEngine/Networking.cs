@@ -52,9 +52,7 @@ namespace UnityEngine.Networking
 				result = Result.ConnectionError;
 				error = e.Message;
 			}
-			UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
-			op.Done();
-			return op;
+			return new UnityWebRequestAsyncOperation { isDone = true };
 		}
 		public void Dispose() { }
 	}

@@ -46,9 +46,7 @@ namespace UnityEngine.SceneManagement
 				foreach (GameObject g in s.GetRootGameObjects()) Object.Destroy(g);
 				s_Loaded.Remove(s);
 			}
-			AsyncOperation op = new AsyncOperation();
-			op.Done();
-			return op;
+			return new AsyncOperation { isDone = true };
 		}
 
 		internal static void BuildPending()
@@ -63,7 +61,7 @@ namespace UnityEngine.SceneManagement
 				finally { Engine.s_nDeferAwake--; s_Building = null; }
 				s_Loaded.Add(scene);
 				Engine.Flush();
-				op.Done();
+				op.isDone = true;
 			}
 		}
 	}

@@ -167,7 +167,6 @@ namespace UnityEngine
 	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
-		internal void Done() { isDone = true; }
 	}
 
 	public class Camera : Behaviour { public static Camera main { get { return Object.FindObjectOfType<Camera>(); } } }
