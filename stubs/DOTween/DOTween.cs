@@ -123,7 +123,7 @@ namespace DG.Tweening
 
 	public static class TweenSettingsExtensions
 	{
-		public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t.m_nLoops = loops; t.m_LoopType = loopType; return t; }
+		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.m_nLoops = loops; t.m_LoopType = loopType; return t; }
 		public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.m_Ease = ease; return t; }
 		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.m_fDelay = delay; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.m_OnComplete = action; return t; }
@@ -153,7 +153,7 @@ namespace DG.Tweening
 		{
 			return DOTween.To(t, duration, () => { Vector3 a = t.localScale; return f => t.localScale = Vector3.Lerp(a, endValue, f); });
 		}
-		public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
+		public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration)
 		{
 			return DOTween.To(t, duration, () => { Vector3 a = t.localPosition; return f => t.localPosition = Vector3.Lerp(a, endValue, f); });
 		}

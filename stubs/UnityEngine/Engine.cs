@@ -20,8 +20,8 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		/// <summary>True once Application.Quit was called.</summary>
 		public static bool QuitRequested { get; internal set; }
-		/// <summary>Seconds one Step moves the clock by default.</summary>
-		public const float FRAME = 1f / 60f;
+		/// <summary>Seconds one Step moves the clock.</summary>
+		const float FRAME = 1f / 60f;
 
 		/// <summary>Forgets every object and setting: a fresh world (tests call it before each start).</summary>
 		public static void Reset()
@@ -45,9 +45,9 @@ namespace UnityEngine
 		public static void AddUpdater(Action<float> update) { if (!s_Updaters.Contains(update)) s_Updaters.Add(update); }
 
 		/// <summary>One frame of the player loop.</summary>
-		public static void Step(float dt = FRAME)
+		public static void Step()
 		{
-			Time.Advance(dt);
+			Time.Advance(FRAME);
 			Input.BeginFrame();
 			SceneManagement.SceneManager.BuildPending();
 			foreach (MonoBehaviour b in Live()) if (!b.m_bStarted && b.m_bAwoken) { b.m_bStarted = true; Call(b, "Start", null); }
