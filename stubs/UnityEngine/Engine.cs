@@ -173,21 +173,13 @@ namespace UnityEngine
 				object w = co.m_Wait;
 				if (w is WaitForSeconds) { if (Time.time < co.m_fUntil) return; }
 				else if (w is AsyncOperation op) { if (!op.isDone) return; }
-				else if (w is Coroutine sub) { if (!sub.m_bDone) return; }
 				else if (w != null && co.m_nFrame >= Time.frameCount) return;
 				co.m_Wait = null;
-				IEnumerator top = co.m_Stack.Peek();
 				bool more;
-				try { more = top.MoveNext(); }
-				catch (Exception e) { Errors.Add(e); Console.Error.WriteLine(e); co.m_bDone = true; co.m_Owner.m_Coroutines.Remove(co); return; }
-				if (!more)
-				{
-					co.m_Stack.Pop();
-					if (co.m_Stack.Count == 0) { co.m_bDone = true; co.m_Owner.m_Coroutines.Remove(co); return; }
-					continue;
-				}
-				object y = top.Current;
-				if (y is IEnumerator nested) { co.m_Stack.Push(nested); continue; }
+				try { more = co.m_Routine.MoveNext(); }
+				catch (Exception e) { Errors.Add(e); Console.Error.WriteLine(e); more = false; }
+				if (!more) { co.m_bDone = true; co.m_Owner.m_Coroutines.Remove(co); return; }
+				object y = co.m_Routine.Current;
 				if (y is WaitForSeconds ws) co.m_fUntil = Time.time + ws.m_fSeconds;
 				co.m_Wait = y ?? Coroutine.s_Frame;
 				co.m_nFrame = Time.frameCount;

@@ -232,7 +232,7 @@ namespace UnityEngine
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_Owner;
-		internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+		internal IEnumerator m_Routine;
 		internal object m_Wait;
 		internal float m_fUntil;
 		internal bool m_bDone;
@@ -247,8 +247,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { m_Owner = this };
-			co.m_Stack.Push(routine);
+			Coroutine co = new Coroutine { m_Owner = this, m_Routine = routine };
 			m_Coroutines.Add(co);
 			Engine.Step(co);
 			return co;

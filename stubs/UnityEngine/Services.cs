@@ -105,7 +105,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Func<GameObject>> s_Prefabs = new Dictionary<string, Func<GameObject>>();
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
-		static readonly string[] s_Text = { ".txt", ".json", ".csv", ".bytes", ".xml" };
+		static readonly string[] s_Text = { ".txt", ".json" };
 
 		/// <summary>The host registers what a prefab builds; Resources.Load of its path gives a template and
 		/// Instantiate builds a fresh copy.</summary>
@@ -126,7 +126,7 @@ namespace UnityEngine
 			if (s_Cache.TryGetValue(key, out Object hit)) return hit;
 			Object o = null;
 			string file = FileOf(path);
-			if (typeof(GameObject).IsAssignableFrom(type) || (type == typeof(Object) && s_Prefabs.ContainsKey(path)))
+			if (type == typeof(GameObject))
 			{
 				if (s_Prefabs.TryGetValue(path, out Func<GameObject> build))
 				{
@@ -141,17 +141,16 @@ namespace UnityEngine
 					o = go;
 				}
 			}
-			else if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject))
+			else if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				if (file != null) o = (Object)JsonUtility.FromJson(File.ReadAllText(file), type);
 			}
-			else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
+			else if (type == typeof(TextAsset))
 			{
 				if (file != null) o = new TextAsset { text = File.ReadAllText(file) };
 			}
-			else if (type == typeof(Object)) o = new AudioClip();
-			else if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-				o = (Object)Activator.CreateInstance(type);
+			else if (type == typeof(Object)) o = new AudioClip();   // the one untyped load is a sound
+			else o = (Object)Activator.CreateInstance(type);
 			if (o != null) o.name = Path.GetFileName(path);
 			s_Cache[key] = o;
 			return o;
