@@ -2,7 +2,6 @@
 // order of calls (Awake, OnEnable, Start, Update, coroutines, LateUpdate, OnGUI once per queued key event).
 // Methods are found by name whatever their access, as Unity does. Written for this project; not Unity's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
