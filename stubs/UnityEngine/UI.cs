@@ -126,7 +126,7 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public string text = "";
-		public int fontSize = 14;
+		public int fontSize;
 	}
 
 	public class Image : Graphic
