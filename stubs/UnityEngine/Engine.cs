@@ -2,9 +2,7 @@
 // order of calls (Awake, OnEnable, Start, Update, coroutines, LateUpdate, OnGUI once per queued key event).
 // Methods are found by name whatever their access, as Unity does. Written for this project; not Unity's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -13,7 +11,6 @@ namespace UnityEngine
 	{
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<MonoBehaviour> s_PendingAwake = new List<MonoBehaviour>();
-		static readonly List<KeyValuePair<float, Action>> s_Later = new List<KeyValuePair<float, Action>>();
 		static readonly List<Action<float>> s_Updaters = new List<Action<float>>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static int s_nDeferAwake;
@@ -22,15 +19,15 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		/// <summary>True once Application.Quit was called.</summary>
 		public static bool QuitRequested { get; internal set; }
-		/// <summary>Seconds one Step moves the clock by default.</summary>
-		public const float FRAME = 1f / 60f;
+		/// <summary>Seconds one Step moves the clock.</summary>
+		const float FRAME = 1f / 60f;
 
 		/// <summary>Forgets every object and setting: a fresh world (tests call it before each start).</summary>
 		public static void Reset()
 		{
 			foreach (GameObject g in GameObject.s_Roots.ToArray()) g.DestroyTree();
 			GameObject.s_Roots.Clear();
-			s_Behaviours.Clear(); s_PendingAwake.Clear(); s_Later.Clear(); s_Updaters.Clear();
+			s_Behaviours.Clear(); s_PendingAwake.Clear(); s_Updaters.Clear();
 			s_nDeferAwake = 0;
 			Errors.Clear();
 			QuitRequested = false;
@@ -46,15 +43,12 @@ namespace UnityEngine
 		/// that is already there does nothing, so a tween engine can add itself again after a Reset.</summary>
 		public static void AddUpdater(Action<float> update) { if (!s_Updaters.Contains(update)) s_Updaters.Add(update); }
 
-		internal static void Later(float seconds, Action a) { s_Later.Add(new KeyValuePair<float, Action>(Time.time + seconds, a)); }
-
 		/// <summary>One frame of the player loop.</summary>
-		public static void Step(float dt = FRAME)
+		public static void Step()
 		{
-			Time.Advance(dt);
+			Time.Advance(FRAME);
 			Input.BeginFrame();
 			SceneManagement.SceneManager.BuildPending();
-			foreach (var l in s_Later.Where(l => l.Key <= Time.time).ToArray()) { s_Later.Remove(l); l.Value(); }
 			foreach (MonoBehaviour b in Live()) if (!b.m_bStarted && b.m_bAwoken) { b.m_bStarted = true; Call(b, "Start", null); }
 			foreach (MonoBehaviour b in Live()) if (b.m_bStarted) Call(b, "Update", null);
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
@@ -178,22 +172,13 @@ namespace UnityEngine
 				object w = co.m_Wait;
 				if (w is WaitForSeconds) { if (Time.time < co.m_fUntil) return; }
 				else if (w is AsyncOperation op) { if (!op.isDone) return; }
-				else if (w is Coroutine sub) { if (!sub.m_bDone) return; }
-				else if (w is CustomYieldInstruction cy) { if (cy.keepWaiting) return; }
 				else if (w != null && co.m_nFrame >= Time.frameCount) return;
 				co.m_Wait = null;
-				IEnumerator top = co.m_Stack.Peek();
 				bool more;
-				try { more = top.MoveNext(); }
-				catch (Exception e) { Errors.Add(e); Console.Error.WriteLine(e); co.m_bDone = true; co.m_Owner.m_Coroutines.Remove(co); return; }
-				if (!more)
-				{
-					co.m_Stack.Pop();
-					if (co.m_Stack.Count == 0) { co.m_bDone = true; co.m_Owner.m_Coroutines.Remove(co); return; }
-					continue;
-				}
-				object y = top.Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.m_Stack.Push(nested); continue; }
+				try { more = co.m_Routine.MoveNext(); }
+				catch (Exception e) { Errors.Add(e); Console.Error.WriteLine(e); more = false; }
+				if (!more) { co.m_bDone = true; co.m_Owner.m_Coroutines.Remove(co); return; }
+				object y = co.m_Routine.Current;
 				if (y is WaitForSeconds ws) co.m_fUntil = Time.time + ws.m_fSeconds;
 				co.m_Wait = y ?? Coroutine.s_Frame;
 				co.m_nFrame = Time.frameCount;
