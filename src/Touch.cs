@@ -446,8 +446,13 @@ public class Touch : MonoBehaviour
 		m_Notice.SetNotice(nID);
 	}
 
+	// Pages preloaded under Ready show no tips
 	public void Notice2(string str)
 	{
+		if (Ready)
+		{
+			return;
+		}
 		m_Notice.SetNotice2(str, 5);
 	}
 
