@@ -104,6 +104,8 @@ public static class Scenes
 			Sound(t.m_Sound, t.OnChangeBgm, t.OnChangeSE);
 			Group(t.m_Toggle, t.OnChangeCat);
 			t.m_Button[4].onClick.AddListener(t.OnMenu);
+			// Home has no close button to click (closing it would leave no page in front)
+			t.m_CloseButton.interactable = false;
 			Tw(t.m_MenuTween, "menu");
 		}) },
 		["First"] = new SceneDef { Page = typeof(PageFirst), Close = "", Shortcut = false, Setup = S<PageFirst>(f =>
@@ -204,6 +206,9 @@ public static class Scenes
 			t.m_YesnoUtage.AddComponent<CanvasGroup>();
 			Group(t.m_EffectToggle, t.OnEffectChanged, 0);
 			foreach (Image i in t.m_Effect) Tw(i, "punch fadein");
+			// The drill's letters show as texts in their frames: the home drill's one, the word drill's nine
+			Letters.Add(t.m_Frame.transform, new[] { t.m_Home });
+			Letters.Add(t.m_Frame2.transform, t.m_Image);
 			t.m_CloseButton.onClick.AddListener(() => t.OnBack(false));
 			On(t.m_gBackBtn, () => t.OnBack(true));
 			On(t.m_gAlphabetBtn, t.OnAlphabetMenu);
