@@ -122,7 +122,12 @@ public class Host
 
 	static void Set(object page, string name, int index, string value)
 	{
-		switch (Field(page, name, index))
+		object v = Field(page, name, index);
+		// A text that carries an input field (Regist's comment) is set through the field
+		if (v is Text txt && txt.GetComponent<InputField>() != null) v = txt.GetComponent<InputField>();
+		// A greyed-out control (locked music) can't be changed, as a click on it changes nothing
+		if (v is Selectable sel && !sel.interactable) throw new ArgumentException(name + " is locked");
+		switch (v)
 		{
 			case Toggle t: t.isOn = value == "on" || value == "true"; break;
 			case Slider s: s.value = float.Parse(value, CultureInfo.InvariantCulture); break;
