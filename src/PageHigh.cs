@@ -168,7 +168,7 @@ public class PageHigh : TypeAbstract
         // every frame.
         m_nTime10 = (int)(bd.GetTime()*10);
         // bNormal false forces a refresh, used on Start before any time has passed.
-        if (m_nTime10 - m_nPrevTime10 > 5 || !bNormal )
+        if (Mathf.Abs(m_nTime10 - m_nPrevTime10) > 5 || !bNormal )
         {
             int nTime = m_nTime10 / 10;
             int bpm = 0;

@@ -11,6 +11,17 @@ public class StartTests : GameTest
 		return Object.FindObjectsOfType<AudioSource>().Any(a => a.loop && a.isPlaying && a.volume > 0);
 	}
 
+	/// <summary>A start with the game's server addresses going to the stand-in server.</summary>
+	void StartWith(StandInServer server)
+	{
+		using (server)
+		{
+			System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+			try { Start(); }
+			finally { System.Environment.SetEnvironmentVariable("http_proxy", NO_SERVER); }
+		}
+	}
+
 	[Fact]
 	public void J1_StartReachesHomeWithThePreloadedPagesGone()
 	{
@@ -27,15 +38,22 @@ public class StartTests : GameTest
 	public void J1_VersionCheckAsksTheServerAndTellsOfANewerVersionOrAFailure()
 	{
 		StartHome();
-		using (StandInServer server = new StandInServer { Version = "123" })
-		{
-			System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
-			try { Start(); }
-			finally { System.Environment.SetEnvironmentVariable("http_proxy", NO_SERVER); }
-		}
+		StartWith(new StandInServer { Version = "123" });
 		Assert.Contains("notice: 新しいバージョン1.23があります", Do("page"));
 		Start();
 		Assert.Contains("notice: バージョンチェックに失敗しました", Do("page"));
+	}
+
+	[Fact]
+	public void TheLowTipOfAFirstPlayIsNotShownOnHomeAtTheNextStart()
+	{
+		StartHome();
+		User.m_nPlayNum[0] = 1;
+		m_Host.Touch.SaveUser();
+		// With the server up to date no version notice takes the tip's place
+		StartWith(new StandInServer());
+		Assert.DoesNotContain("notice:", Do("page"));
+		Assert.Equal(1, User.m_nPlayNum[0]);
 	}
 
 	[Fact]
