@@ -105,7 +105,9 @@ public class Host
 	/// <summary>A public field of the page (an element when index >= 0).</summary>
 	public static object Field(object page, string name, int index = -1)
 	{
-		FieldInfo f = page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		FieldInfo f = null;
+		for (Type t = page.GetType(); t != null && f == null; t = t.BaseType)
+			f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		if (f == null) throw new ArgumentException(page.GetType().Name + " has no field " + name);
 		object v = f.GetValue(page);
 		return index < 0 ? v : ((IList)v)[index];

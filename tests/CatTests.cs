@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,16 +8,6 @@ using Xunit;
 public class CatTests : GameTest
 {
 	const int MAX_GAGE = 36;
-
-	static T Get<T>(object o, string name)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new ArgumentException(name);
-	}
 
 	void Key(char c)
 	{
@@ -42,21 +31,14 @@ public class CatTests : GameTest
 		for (int step = 0; step < 3; step++)
 		{
 			Do("key Return");
-			TypeHome t = m_Host.Touch.GetTypeHome();
-			while (Front == "Low")
-			{
-				string str = Get<string>(t, "m_strText");
-				int now = Get<int>(t, "m_nNow");
-				if (now < str.Length) Key(char.ToLower(str[now]));
-				Engine.Wait(0.35f);
-			}
+			Run();
 			s = Do("wait 1");
 		}
 		return s;
 	}
 
 	PageCatPopup Popup { get { return (PageCatPopup)m_Host.Front; } }
-	int HP { get { return Get<int>(Popup, "m_nHP"); } }
+	int HP { get { return (int)Host.Field(Popup, "m_nHP"); } }
 
 	// The letter the cat game shows, or '\0'
 	char Letter()
@@ -241,7 +223,7 @@ public class CatTests : GameTest
 		Do("key Return");
 		Do("type " + (Letter() == 'z' ? 'a' : 'z'));
 		Assert.Equal(0, HP);										// a miss at empty stays empty
-		CatType cat = Get<CatType>(Popup, "m_CatType");
+		CatType cat = (CatType)Host.Field(Popup, "m_CatType");
 		int nCritical = 0;
 		int nPlain = 0;
 		for (int i = 0; HP < MAX_GAGE; i++)

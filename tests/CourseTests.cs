@@ -15,20 +15,6 @@ public class CourseTests : GameTest
 		return Front == "Topic" ? Do("key Return") : Front;
 	}
 
-	My.Type Drill { get { return m_Host.Front.GetMyType(); } }
-
-	// Types what the drill asks, one key a command, until the result opens
-	string Run()
-	{
-		string page = Front;
-		while (Front == page)
-		{
-			char c = Drill.NowChar();
-			Do("type " + (c == ' ' ? "\\s" : char.ToLower(c).ToString()));
-		}
-		return Do("");
-	}
-
 	string Wrong() { return char.ToUpper(Drill.NowChar()) == 'Q' ? "z" : "q"; }
 
 	// A clear mark of the user's kind shows on the lesson's button

@@ -38,6 +38,19 @@ public abstract class GameTest : IDisposable
 	protected string Do(string line) { return m_Host.Do(line); }
 	protected User User { get { return m_Host.Touch.GetUser(); } }
 	protected string Front { get { return m_Host.Front.m_strName; } }
+	protected My.Type Drill { get { return m_Host.Front.GetMyType(); } }
+
+	/// <summary>Types what the drill asks, one key a command, until the page hands over to the next; what shows then.</summary>
+	protected string Run()
+	{
+		string page = Front;
+		while (Front == page)
+		{
+			char c = Drill.NowChar();
+			Do("type " + (c == ' ' ? "\\s" : char.ToLower(c).ToString()));
+		}
+		return Do("");
+	}
 
 	public void Dispose()
 	{

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,8 +9,7 @@ public class RomeTests : GameTest
 {
 	const string RAIN = "雨が降ったら、家で本を読もう\n0 93 20 | 72 5050 110 128 | 1 3 133 | 74 125 124 | 104 94 2\n\nあめがふったら、いえでほんをよもう";
 
-	My.Type Bd { get { return (My.Type)typeof(PageAbstract).GetField("bd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_Host.Front); } }
-	string Text { get { return (string)typeof(My.Type).GetField("m_strText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Bd); } }
+	string Text { get { return (string)Host.Field(Drill, "m_strText"); } }
 	Keyboard Kb { get { return ((TypeAbstract)m_Host.Front).m_Keyboard; } }
 	int Finger { get { return Array.FindIndex((Image[])Host.Field(m_Host.Front, "m_Finger"), i => i.enabled); } }
 	static string Plain(string s) { return Regex.Replace(s, "<[^>]+>", ""); }
@@ -33,7 +31,7 @@ public class RomeTests : GameTest
 	{
 		Do("click 2"); Do("click 1"); Do("call OnLessonClick 0"); Do("key Return");
 		Assert.Equal("Middle2", Front);
-		TypeRome t = (TypeRome)Bd;
+		TypeRome t = (TypeRome)Drill;
 		if (sentence != null) t.Reset(sentence);
 		return t;
 	}
@@ -171,9 +169,9 @@ public class RomeTests : GameTest
 		Do("click 4");
 		Do("click 4");
 		Assert.Equal("Debug", Front);
-		Assert.Equal(20 * 8, Bd.GetCount());	// roworonn, twenty times
+		Assert.Equal(20 * 8, Drill.GetCount());	// roworonn, twenty times
 		Do("type roworonn");
-		Assert.Equal(8, Bd.GetPassCount());
-		Assert.Equal(0, Bd.Miss());
+		Assert.Equal(8, Drill.GetPassCount());
+		Assert.Equal(0, Drill.Miss());
 	}
 }

@@ -33,7 +33,6 @@ public class SettingTests : GameTest
 	}
 
 	T Page<T>() where T : PageAbstract { return (T)m_Host.Front; }
-	My.Type Drill { get { return m_Host.Front.GetMyType(); } }
 
 	// The kana nodes of the Rome page; a click on one, and the spelling it shows
 	RomeNode[] Nodes { get { return ((GameObject[])Host.Field(m_Host.Front, "m_gRome")).TakeWhile(g => g != null).Select(g => g.GetComponent<RomeNode>()).ToArray(); } }

@@ -72,8 +72,7 @@ public class TutoTests : GameTest
 		Do("wait 1");
 		Assert.False(old.isPlaying);
 		Assert.Equal(1, now.volume);
-		TypeHome th = m_Host.Touch.GetTypeHome();
-		while (Front == "Low") Do("type " + char.ToLower(th.NowChar()));
+		Run();
 		Image frame = ((PageTopic2)m_Host.Front).m_ClearEffect.GetComponent<Image>();
 		Assert.True(frame.enabled);
 		string first = frame.sprite.name;
