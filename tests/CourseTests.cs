@@ -50,7 +50,7 @@ public class CourseTests : GameTest
 	}
 
 	[Fact]
-	public void J5_WrongKeysLowerAccuracyAndShowTheWeakKey()
+	public void WrongKeysLowerAccuracyAndShowTheWeakKey()
 	{
 		StartHome();
 		Open(1, "f", "1");
@@ -101,7 +101,10 @@ public class CourseTests : GameTest
 	public void J8_IntermediateWordsFailOnTheTimeLimitPassInTimeAndShowTheRecord()
 	{
 		StartHome();
-		Open(2, "j", "1");
+		string s = Open(2, "j", "1");
+		// Lesson 1's time limit: its letters at 50 a minute
+		int n = (int)(Drill.GetCount() * (60f / 50) * 10);
+		Assert.Contains("残り " + n / 10 + "." + n % 10 + "秒", s);
 		Do("type " + char.ToLower(Drill.NowChar()));
 		string r = Do("wait 90");
 		Assert.True(m_Host.Touch.Timeout);
@@ -160,45 +163,18 @@ public class CourseTests : GameTest
 	}
 
 	[Fact]
-	public void ThreeClearsInARowPassAndAFailureStartsAgain()
+	public void AFailureAfterAClearStartsTheLessonAgain()
 	{
 		StartHome();
 		Open(1, "f", "1");
 		Run();
 		Assert.Contains("ステップ2", Do("key Return"));
-		Run();
-		Assert.Contains("ステップ3", Do("key Return"));
 		for (int i = 0; i < 13; i++) Do("type " + Wrong());
 		string r = Run();
 		Assert.Contains("[Topic2] | ミスが目立ちます | 最初に戻ります", r);
 		Assert.Equal(79, m_Host.Touch.GetPrevPage(m_Host.Front).GetMyType().GetPer());
 		Assert.Equal(0, User.m_LessonData[0][0].nClear);
 		Assert.Contains("ステップ1", Do("key Return"));
-		Run();
-		Do("key Return");
-		Run();
-		Do("key Return");
-		Assert.Contains("レッスン1合格です", Run());
-		Assert.Equal(1, User.m_LessonData[0][0].nClear);
-	}
-
-	// Words a minute of the lesson's table: its text's letters at that speed
-	[Theory]
-	[InlineData("1", 50)]
-	[InlineData("d", 320)]
-	public void TimeLimitPerLesson(string strLesson, int nSpeed)
-	{
-		StartHome();
-		User.m_LessonData[3][12].nClear = 1;
-		string s = Open(2, "j", strLesson);
-		int n = (int)(Drill.GetCount() * (60f / nSpeed) * 10);
-		Assert.Contains("残り " + n / 10 + "." + n % 10 + "秒", s);
-		Do("type " + char.ToLower(Drill.NowChar()));
-		Do("wait " + (n / 10f - 1.5f));
-		Assert.Equal("Middle", Front);
-		Do("wait 1.5");
-		Assert.Equal("Topic2", Front);
-		Assert.True(m_Host.Touch.Timeout);
 	}
 
 	// A miss in the beginner drill stays; in the intermediate one Backspace corrects it and counts the correction

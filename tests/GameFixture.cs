@@ -10,6 +10,7 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string m_strSave = Path.Combine(Path.GetTempPath(), "typing-test-" + Guid.NewGuid().ToString("N"));
 	protected Host m_Host;
+	StandInServer m_Server;
 	/// <summary>Where the game's server addresses go in tests: a closed port on this machine unless a test starts the stand-in server.</summary>
 	protected const string NO_SERVER = "http://127.0.0.1:9";
 
@@ -35,7 +36,32 @@ public abstract class GameTest : IDisposable
 		return m_Host;
 	}
 
+	/// <summary>The stand-in server started, and the game's server addresses sent to it until the test ends.</summary>
+	protected StandInServer Serve(StandInServer server = null)
+	{
+		m_Server = server ?? new StandInServer();
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + m_Server.Port);
+		return m_Server;
+	}
+
+	/// <summary>Kana input chosen on the Setting page, from home.</summary>
+	protected void Kana()
+	{
+		Do("key S");
+		Do("set m_RomeToggle[1] on");
+		Do("close");
+	}
+
+	/// <summary>The key that types c pressed, and the time of a typed key let pass (no settling after it, as a command has).</summary>
+	protected static void Key(char c)
+	{
+		var (k, shift) = Input.KeyOf(c);
+		Input.Press(k, c, shift);
+		Engine.Wait(Host.KEY_TIME);
+	}
+
 	protected string Do(string line) { return m_Host.Do(line); }
+	protected T Page<T>() where T : PageAbstract { return (T)m_Host.Front; }
 	protected User User { get { return m_Host.Touch.GetUser(); } }
 	protected string Front { get { return m_Host.Front.m_strName; } }
 	protected My.Type Drill { get { return m_Host.Front.GetMyType(); } }
@@ -54,6 +80,7 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose()
 	{
+		m_Server?.Dispose();
 		Assert.Empty(Engine.Errors);
 		if (Directory.Exists(m_strSave)) Directory.Delete(m_strSave, true);
 	}

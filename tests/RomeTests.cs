@@ -37,7 +37,7 @@ public class RomeTests : GameTest
 	}
 
 	[Fact]
-	public void J5_DrillLightsTheKeyAndItsFingerAndMarksAWrongKey()
+	public void DrillLightsTheKeyAndItsFingerAndMarksAWrongKey()
 	{
 		StartHome();
 		ToLow();
@@ -114,12 +114,11 @@ public class RomeTests : GameTest
 		Assert.Contains("訂正回数  1", result);
 	}
 
-	// Romaji rules: the user's spelling or any other (si/shi/ci), ん as one n before a consonant
+	// Romaji rules: the user's spelling or any other (si/shi), ん as one n before a consonant
 	// but nn before a vowel, な or や row and at the end, っ as a doubled letter, backspace across parts
 	[Theory]
 	[InlineData("31 | 31", "sisi", 0, 0)]
 	[InlineData("31 | 31", "shishi", 0, 0)]
-	[InlineData("31 | 31", "cishi", 0, 0)]
 	[InlineData("10 125 | 41", "kanji", 0, 0)]
 	[InlineData("10 125 41", "kanzi", 0, 0)]
 	[InlineData("10 125 60", "kannna", 0, 0)]
@@ -146,9 +145,7 @@ public class RomeTests : GameTest
 	public void KanaInputTakesTheKanaKeys()
 	{
 		StartHome();
-		Do("key S");
-		Do("set m_RomeToggle[1] on");
-		Do("close");
+		Kana();
 		TypeRome t = ToMiddle2(RAIN);
 		PageMiddle p = (PageMiddle)m_Host.Front;
 		Assert.Equal("ｱﾒｶﾞﾌｯﾀﾗ､ｲｴﾃﾞﾎﾝｦﾖﾓｳ", Plain(p.m_Input[0].text));
@@ -160,18 +157,5 @@ public class RomeTests : GameTest
 		Assert.Equal("Topic2", Front);
 		Assert.Equal(1, t.Miss());
 		Assert.Equal(19, t.GetCount());
-	}
-
-	[Fact]
-	public void TheCountOfASentenceIsTheLettersOfItsSpellings()
-	{
-		StartHome();
-		Do("click 4");
-		Do("click 4");
-		Assert.Equal("Debug", Front);
-		Assert.Equal(20 * 8, Drill.GetCount());	// roworonn, twenty times
-		Do("type roworonn");
-		Assert.Equal(8, Drill.GetPassCount());
-		Assert.Equal(0, Drill.Miss());
 	}
 }

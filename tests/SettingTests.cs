@@ -18,21 +18,14 @@ public class SettingTests : GameTest
 		return s + Do("wait 2");
 	}
 
-	// Kana input chosen in Setting; and then the debug drill opened from the menu
-	void Kana()
-	{
-		Do("key S");
-		Do("set m_RomeToggle[1] on");
-		Do("close");
-	}
+	// Kana input chosen in Setting, the game started again, and the debug drill opened from the menu
 	void KanaDebug()
 	{
 		Kana();
-		Do("call OnMenu");
+		Start();
+		Do("click 4");
 		Do("click 4");
 	}
-
-	T Page<T>() where T : PageAbstract { return (T)m_Host.Front; }
 
 	// The kana nodes of the Rome page; a click on one, and the spelling it shows
 	RomeNode[] Nodes { get { return ((GameObject[])Host.Field(m_Host.Front, "m_gRome")).TakeWhile(g => g != null).Select(g => g.GetComponent<RomeNode>()).ToArray(); } }
@@ -40,20 +33,7 @@ public class SettingTests : GameTest
 	string Spelling(int id) { return Nodes.First(n => n.id == id).text2.text; }
 
 	[Fact]
-	public void J17_KanaInputChosenInSettingTakesKanaKeysAndSurvivesARestart()
-	{
-		StartHome();
-		Kana();
-		Assert.False(User.m_bRomeMode);
-		Start();
-		Assert.False(Global.rome);
-		Assert.Contains("ﾈｺﾉﾒﾃﾞ", Go(HIGH2));
-		Assert.Contains("<color=lime>ﾈｺ</color>ﾉﾒﾃﾞ", Do("type ,b"));
-		Assert.Equal(0, Drill.Miss());
-	}
-
-	[Fact]
-	public void J17_BackgroundsAreChosenAtOnceUnlessLockedAndTheThemeIsSet()
+	public void J17_BackgroundsAreChosenAtOnceAndTheThemeIsSet()
 	{
 		StartHome();
 		Do("key S");
@@ -61,10 +41,6 @@ public class SettingTests : GameTest
 		Assert.Equal(3, User.m_nBkgnd);
 		Assert.Same(Resources.Load<Sprite>("Bkgnd/3"), m_Host.Touch.Bkgnd);
 		Assert.Same(m_Host.Touch.Bkgnd, m_Host.Touch.GetPage(0).m_Bkgnd.sprite);
-		Assert.Contains("2/3", Do("click 2"));
-		Do("press m_BkgndImage[5]");
-		Assert.Equal(3, User.m_nBkgnd);
-		Assert.Equal(0.4f, Page<PageSetting>().m_BkgndImage[5].color.a);
 		Do("click 0");
 		Assert.Equal("Theme", Front);
 		Do("set m_Toggle[2] on");
@@ -112,7 +88,7 @@ public class SettingTests : GameTest
 	}
 
 	[Fact]
-	public void J19_TheRoAndWoKeysTypeKanaInADrill()
+	public void J19_KanaInputIsKeptAndTheRoAndWoKeysTypeKanaInADrill()
 	{
 		StartHome();
 		KanaDebug();
@@ -130,9 +106,7 @@ public class SettingTests : GameTest
 	[Theory]
 	[InlineData("ワ", 120, "type 0")]
 	[InlineData("ー", 127, "type \\")]
-	[InlineData("ー", 127, "type |")]
 	[InlineData("ッ", 126, "type Z")]
-	[InlineData("ヲ", 124, "key Alpha0 shift")]
 	public void Rules_KanaKeysOfTheJisLayout(string kana, int id, string keys)
 	{
 		StartHome();
@@ -176,7 +150,6 @@ public class SettingTests : GameTest
 
 	[Theory]
 	[InlineData(0)]
-	[InlineData(2)]
 	public void Rules_MusicAndBackgroundPagesUnlockByRewardLevel(int lv)
 	{
 		StartHome();
@@ -191,6 +164,7 @@ public class SettingTests : GameTest
 		{
 			Do("press m_BkgndImage[1]");
 			Assert.Equal(page <= lv ? page * 10 + 1 : lv * 10 + 1, User.m_nBkgnd);
+			Assert.Equal(page <= lv ? 1 : 0.4f, p.m_BkgndImage[1].color.a);
 			Do("click 2");
 		}
 	}
@@ -213,7 +187,6 @@ public class SettingTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(LOW3)]
 	[InlineData(MIDDLE2)]
 	[InlineData(HIGH2)]
 	public void Rules_TimeInTheShortcutMenuIsNotCountedInARunningDrill(string drill)

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -29,15 +28,6 @@ public class SpeedTests : GameTest
 		}
 		Do("wait 2");
 	}
-
-	static void Key(char c)
-	{
-		var (k, shift) = Input.KeyOf(c);
-		Input.Press(k, c, shift);
-		Engine.Wait(Host.KEY_TIME);
-	}
-
-	T Page<T>() where T : PageAbstract { return (T)m_Host.Front; }
 
 	[Theory]
 	[InlineData(0, "High", "文字／分")]
@@ -113,17 +103,15 @@ public class SpeedTests : GameTest
 		Assert.Equal(rd.nSpeed + "打鍵／分", Page<PageRank>().m_gRank[2].GetComponent<SpeedNode>().text[1].text);
 	}
 
-	[Theory]
-	[InlineData(1, "Course2")]
-	[InlineData(4, "Speed2")]
-	public void SpeedStageUnder70PercentStartsAgain(int nMissEvery, string strNext)
+	[Fact]
+	public void SpeedStageUnder70PercentStartsAgain()
 	{
 		StartHome();
 		Unlock();
-		TypeThrough(nMissEvery);
-		Assert.Equal(nMissEvery == 1, m_Host.Show().Contains("最初からやり直してください"));
+		TypeThrough(1);
+		Assert.Contains("最初からやり直してください", m_Host.Show());
 		Do("key Return");
-		Assert.Equal(strNext, Front);
+		Assert.Equal("Course2", Front);
 		Assert.Equal(0, User.m_SpeedData[0].nScore);
 	}
 
@@ -160,53 +148,51 @@ public class SpeedTests : GameTest
 		return str;
 	}
 
-	[Fact]
-	public void J13_RegistrationShowsEachServerAnswer()
+	/// <summary>A best score on Rank, with the achievements a registration reaches reached before, so that the record
+	/// sent stays the same; the stand-in server up.</summary>
+	StandInServer ToRank()
 	{
 		StartHome();
 		User.m_SpeedData[0].nScore = 300;
-		// Achievements a registration reaches, reached before, so that the record sent stays the same
 		User.m_nSpeedUpdate = 10;
 		User.m_nRankInNum = 1;
 		m_Host.Touch.CheckAchieve();
 		Do("key T");
 		Do("type j");
+		return Serve();
+	}
+
+	[Fact]
+	public void J13_RegistrationShowsTheRanksAndTheRankingLinkOpens()
+	{
+		ToRank();
+		Assert.Contains("登録完了</color> | 達成度 | スピードスコア | にゃんこパワー | 1位 | 1位 | 1位 | --- | --- | ---", Regist("Tama"));
+		Assert.Equal("Tama", User.m_strNetName);
+		Assert.Equal(1, User.m_nRank);
 		StringWriter log = new StringWriter();
 		Debug.Out = log;
-		StandInServer server = new StandInServer();
-		try
-		{
-			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
-			Assert.Contains("登録完了</color> | 達成度 | スピードスコア | にゃんこパワー | 1位 | 1位 | 1位 | --- | --- | ---", Regist("Tama"));
-			Assert.Equal("Tama", User.m_strNetName);
-			Assert.Equal(1, User.m_nRank);
-			string strID = User.m_strID;
-			// Another player, slower
-			User.m_strID = "other";
-			User.m_SpeedData[0].nScore = 200;
-			Assert.Contains("| 1位 | 2位 | 1位 | --- | --- | ---", Regist("Mike"));
-			Assert.Contains("すでに同じ記録が登録されています", Regist("Mike"));
-			Assert.Contains("(コメントのみ更新しました)", Regist("Mike", "nya"));
-			User.m_SpeedData[0].nScore = 100;
-			Assert.Contains("トータルでより上位の記録がすでに | 登録されています", Regist("Mike"));
-			User.m_strID = strID;
-			User.m_SpeedData[0].nScore = 0;
-			Assert.Contains("残念ながらランク外でした", Regist("Tama"));
-			Assert.Contains("登録失敗 | 名前を入力してください", Regist(""));
-			server.FailStatus = 500;
-			Assert.Contains("登録に失敗しました</color> | 時間をおいて実行してみてください", Regist("Tama"));
-			server.Dispose();
-			Assert.Contains("時間をおいて実行してみてください", Regist("Tama"));
-			Do("click 0");
-			Do("click 0");
-			Do("call OnRanking");
-			Assert.Contains("OpenURL http://ranking.example/rank/rank.cgi?id=" + strID, log.ToString());
-		}
-		finally
-		{
-			server.Dispose();
-			Environment.SetEnvironmentVariable("http_proxy", null);
-			Debug.Out = null;
-		}
+		Do("click 0");
+		Do("click 0");
+		Do("call OnRanking");
+		Debug.Out = null;
+		Assert.Contains("OpenURL http://ranking.example/rank/rank.cgi?id=" + User.m_strID, log.ToString());
+	}
+
+	[Fact]
+	public void EachOtherServerAnswerShowsItsText()
+	{
+		StandInServer server = ToRank();
+		Regist("Mike");
+		Assert.Contains("すでに同じ記録が登録されています", Regist("Mike"));
+		Assert.Contains("(コメントのみ更新しました)", Regist("Mike", "nya"));
+		User.m_SpeedData[0].nScore = 100;
+		Assert.Contains("トータルでより上位の記録がすでに | 登録されています", Regist("Mike"));
+		User.m_SpeedData[0].nScore = 0;
+		Assert.Contains("残念ながらランク外でした", Regist("Tama"));
+		Assert.Contains("登録失敗 | 名前を入力してください", Regist(""));
+		server.FailStatus = 500;
+		Assert.Contains("登録に失敗しました</color> | 時間をおいて実行してみてください", Regist("Tama"));
+		server.Dispose();
+		Assert.Contains("時間をおいて実行してみてください", Regist("Tama"));
 	}
 }

@@ -11,17 +11,6 @@ public class StartTests : GameTest
 		return Object.FindObjectsOfType<AudioSource>().Any(a => a.loop && a.isPlaying && a.volume > 0);
 	}
 
-	/// <summary>A start with the game's server addresses going to the stand-in server.</summary>
-	void StartWith(StandInServer server)
-	{
-		using (server)
-		{
-			System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
-			try { Start(); }
-			finally { System.Environment.SetEnvironmentVariable("http_proxy", NO_SERVER); }
-		}
-	}
-
 	[Fact]
 	public void J1_StartReachesHomeWithThePreloadedPagesGone()
 	{
@@ -35,11 +24,14 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void J1_VersionCheckAsksTheServerAndTellsOfANewerVersionOrAFailure()
+	public void VersionCheckTellsOfANewerVersionOrAFailure()
 	{
 		StartHome();
-		StartWith(new StandInServer { Version = "123" });
-		Assert.Contains("notice: 新しいバージョン1.23があります", Do("page"));
+		using (Serve(new StandInServer { Version = "123" }))
+		{
+			Start();
+			Assert.Contains("notice: 新しいバージョン1.23があります", Do("page"));
+		}
 		Start();
 		Assert.Contains("notice: バージョンチェックに失敗しました", Do("page"));
 	}
@@ -51,7 +43,8 @@ public class StartTests : GameTest
 		User.m_nPlayNum[0] = 1;
 		m_Host.Touch.SaveUser();
 		// With the server up to date no version notice takes the tip's place
-		StartWith(new StandInServer());
+		Serve();
+		Start();
 		Assert.DoesNotContain("notice:", Do("page"));
 		Assert.Equal(1, User.m_nPlayNum[0]);
 	}

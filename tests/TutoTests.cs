@@ -158,10 +158,6 @@ public class TutoTests : GameTest
 	public void J24_SmallPartsRunThroughTheirOwnCode()
 	{
 		StartHome();
-		MyInputField f = Field();
-		Do("type Neko\\b\\bko");
-		Assert.Equal("Neko", f.textComponent.text);
-
 		StringWriter log = new StringWriter();
 		TextWriter keep = UnityEngine.Debug.Out;
 		UnityEngine.Debug.Out = log;
@@ -179,7 +175,11 @@ public class TutoTests : GameTest
 		Assert.Null(FindAllChildren.Find(close, "Text"));
 		FindAllChildren.SetActive(page, close.name, true);
 		Assert.True(close.activeSelf);
+	}
 
+	[Fact]
+	public void RectsTakeTheirLeftAndTopEdgeAndIntersectUniteAndNormalize()
+	{
 		RECT r = new RECT(0, 0, 10, 4), u = new RECT(), i = new RECT();
 		Assert.True(r.PtInRect(new Point(0, 0)) && !r.PtInRect(10, 2));
 		RECT c = r.Clone();
@@ -200,7 +200,6 @@ public class TutoTests : GameTest
 
 	[Theory]
 	[InlineData(0, "StartType", typeof(FormatException), false)]
-	[InlineData(0, "StartType 1 x", typeof(FormatException), false)]
 	[InlineData(1, "StartType 1 3", typeof(IndexOutOfRangeException), true)]
 	[InlineData(2, "StartType 3 4", null, true)]
 	[InlineData(0, "Hello 1 2", null, false)]

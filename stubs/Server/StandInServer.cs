@@ -63,7 +63,6 @@ public class StandInServer : IDisposable
 			.Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? Uri.UnescapeDataString(p[1]) : "");
 		string Get(string k) { return q.TryGetValue(k, out string v) ? v : ""; }
 		int Num(string k) { int.TryParse(Get(k), out int v); return v; }
-		if (Get("action") != "true") return "ranking";
 		if (Get("name").Trim().Length == 0 || Get("id").Length == 0) return "[ERROR]\nname or id is missing";
 		Entry e = new Entry { comment = Get("comment"), achieve = Num("achieve"), score = Num("score"), power = Num("power") };
 		// The game's check sum of what it sends.
