@@ -164,6 +164,7 @@ public class Host
 			foreach (FieldInfo f in p.GetType().GetFields())
 				if (f.GetValue(p) is Toggle[] ts) { for (int i = 0; i < ts.Length; i++) if (ts[i] != null && ts[i].isOn) sb.Append(" | on:" + f.Name + "[" + i + "]"); }
 				else if (f.GetValue(p) is Toggle t && t.isOn) sb.Append(" | on:" + f.Name);
+				else if (f.GetValue(p) is Image[] im) { for (int i = 0; i < im.Length; i++) if (im[i] != null && im[i].GetComponent<Mark>() != null && im[i].gameObject.activeSelf) sb.Append(" | on:" + f.Name + "[" + i + "]"); }
 		}
 		GameObject touch = GameObject.Find("Touch");
 		if (touch != null)
@@ -188,6 +189,7 @@ public class Host
 		Debug.Out = Environment.GetEnvironmentVariable("UNITY_LOG") == "1" ? Console.Error : null;
 		string port = Environment.GetEnvironmentVariable("STANDIN_PORT");
 		using StandInServer server = port == null ? null : new StandInServer(int.Parse(port));
+		server?.Version = Environment.GetEnvironmentVariable("STANDIN_VERSION") ?? server.Version;
 		Host host = new Host();
 		host.WaitStarted();
 		Console.Write(host.Show());

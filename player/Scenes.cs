@@ -87,6 +87,8 @@ public static class Scenes
 	static readonly Action<PageAbstract> ResultSetup = S<PageTopic2>(t =>
 	{
 		t.m_Button[1].gameObject.SetActive(false);
+		// The pass stamp, the second failure picture and the new-record marks: only the code turns them on
+		Marks(t.m_Image.Skip(3));
 		MyEffekseer e = t.m_ClearEffect;
 		e.gameObject.AddComponent<Image>();
 		e.scale = new[] { 1f, 1f };
@@ -142,7 +144,7 @@ public static class Scenes
 		["High2"] = Typing(typeof(PageHigh), HIGH, HighSetup),
 		["Topic2"] = Result(typeof(PageTopic2), "m_Image=6", ResultSetup),
 		["Topic3"] = Result(typeof(PageTopic2), "m_Image=6", ResultSetup),
-		["Topic4"] = Result(typeof(PageTopic3), "m_Image=1"),
+		["Topic4"] = Result(typeof(PageTopic3), "m_Image=1", S<PageTopic3>(t => Marks(t.m_Image))),
 		["Speed"] = Typing(typeof(PageSpeed)),
 		["Speed2"] = Typing(typeof(PageSpeed2)),
 		["Speed3"] = Typing(typeof(PageSpeed3), null, Lines),
@@ -194,7 +196,11 @@ public static class Scenes
 		["Popup2"] = new SceneDef { Page = typeof(PagePopup) },
 		["Popup3"] = new SceneDef { Page = typeof(PagePopup), Button = A("Y,N") },
 		["Popup4"] = new SceneDef { Page = typeof(PagePopup), Button = A("Return"), Lengths = N("m_gRome=3") },
-		["Rome"] = new SceneDef { Page = typeof(PageRome), Scene = A("Popup3,,Popup4"), Setup = S<PageRome>(r => r.m_Button[1].onClick.AddListener(r.OnChangePage)) },
+		["Rome"] = new SceneDef { Page = typeof(PageRome), Scene = A("Popup3,,Popup4"), Setup = S<PageRome>(r =>
+		{
+			r.m_Button[1].onClick.AddListener(r.OnChangePage);
+			r.m_PageText.text = "1/2";
+		}) },
 		["Shortcut"] = new SceneDef { Page = typeof(PageShortcut), Shortcut = false },
 		["Tuto"] = new SceneDef { Page = typeof(PageTuto), Close = "", Shortcut = false, Lengths = N("m_AlphabetBox=7"), Carries = new Dictionary<string, Type> { ["m_gKeyboard"] = typeof(Keyboard), ["m_Hand"] = typeof(HandNode) }, Setup = S<PageTuto>(t =>
 		{
@@ -330,6 +336,12 @@ public static class Scenes
 		s.onValueChanged.AddListener(on);
 	}
 
+	/// <summary>Images the scene starts hidden, which the host says are on once the code turns them on.</summary>
+	static void Marks(IEnumerable<Image> images)
+	{
+		foreach (Image i in images) { i.gameObject.AddComponent<Mark>(); i.gameObject.SetActive(false); }
+	}
+
 	/// <summary>A click on an image or panel calls a handler.</summary>
 	static void On(GameObject g, UnityAction a)
 	{
@@ -351,6 +363,9 @@ public static class Scenes
 		}
 	}
 }
+
+/// <summary>An image a scene starts hidden (a new-record mark, a rank badge).</summary>
+public class Mark : MonoBehaviour { }
 
 /// <summary>What a row of letter images shows, as one text the host prints: each sprite is blank art named by its
 /// place in the letter set (Touch.CreateAlpha): A-Z, 0-9, - ! ? , .</summary>

@@ -114,13 +114,13 @@ public class CatType
 		User User = m_Touch.GetUser();
 		User.m_nCatTouch++;
 		m_Page.m_TouchText.text = User.m_nCatTouch.ToString();
-		m_Touch.PlaySE(1);
 		Pop(m_Page.m_Plus);
 		if ((Time.time - m_fFocusTime < CRITICAL_TIME) && (Random.Range(0, CRITICAL_RATE) == 0))
 		{
 			m_bCritical = true;
 			Pop(m_Page.m_Critical);
 		}
+		m_Touch.PlaySE(m_bCritical ? 9 : 1);
 		m_nPop++;
 		NextKey();
 	}

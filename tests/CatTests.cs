@@ -208,12 +208,13 @@ public class CatTests : GameTest
 	}
 
 	[Fact]
-	public void OnlyAQuickHitCanBeCriticalAndNothingPlaysAfterTheClear()
+	public void OnlyAQuickHitCanBeCriticalWithItsSoundAndNothingPlaysAfterTheClear()
 	{
 		StartHome();
 		Do("key Alpha1");
 		Do("key Return");
 		CatType cat = (CatType)Host.Field(Popup, "m_CatType");
+		AudioSource se = GameObject.Find("SoundPlayer").GetComponent<AudioSource>();
 		int nCritical = 0;
 		for (int i = 0; HP < MAX_GAGE; i++)
 		{
@@ -224,6 +225,7 @@ public class CatTests : GameTest
 			int step = HP - hp;
 			if (HP == MAX_GAGE) break;
 			Assert.True(step == 1 || bQuick && step == 1 + cat.CriticalHit, "step " + step);
+			Assert.Equal(step > 1 ? "cat11" : "C_Hit", se.lastOneShot.name);
 			nCritical += step > 1 ? 1 : 0;
 		}
 		Assert.True(nCritical > 0);

@@ -58,7 +58,7 @@ public class SettingTests : GameTest
 	{
 		StartHome();
 		Do("key S");
-		Do("click 1");
+		Assert.Contains("| 1/2", Do("click 1"));
 		Press(SI);
 		Assert.Equal("shi", Spelling(SI));
 		Do("close");

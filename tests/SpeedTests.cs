@@ -15,15 +15,16 @@ public class SpeedTests : GameTest
 		return t is TypeWord ? ((string)Host.Field(t, "m_strText"))[(int)Host.Field(t, "m_nNow")] : t.NowChar();
 	}
 
-	/// <summary>Types what the typing page waits for, a key every KEY_TIME, with a wrong key before every
-	/// <paramref name="missEvery"/>-th (0: none), until the page hands over to its result page.</summary>
-	void TypeThrough(int missEvery = 0)
+	/// <summary>Types what the typing page waits for, a key every KEY_TIME (and <paramref name="fPause"/>), with a wrong
+	/// key before every <paramref name="missEvery"/>-th (0: none), until the page hands over to its result page.</summary>
+	void TypeThrough(int missEvery = 0, float fPause = 0)
 	{
 		PageAbstract page = m_Host.Front;
 		for (int n = 1; m_Host.Front == page; n++)
 		{
 			char c = Next(page.GetMyType());
 			if (missEvery > 0 && n % missEvery == 0) Key(c == 'q' ? 'x' : 'q');
+			Engine.Wait(fPause);
 			Key(c);
 		}
 		Do("wait 2");
@@ -54,6 +55,22 @@ public class SpeedTests : GameTest
 		Assert.Contains(d.nData + strUnit, Do("key A"));
 		Start();
 		Assert.Equal(d.nData, (nLang == 0 ? User.m_HighData : User.m_HighData2)[1][1].nData);
+	}
+
+	[Fact]
+	public void TheNewRecordMarkShowsOnAFasterReplayOnly()
+	{
+		StartHome();
+		Do("click 3");
+		Do("click 0");
+		Do("type d");
+		Do("click 1");
+		foreach (var (fPause, bNew) in new[] { (0.1f, false), (0f, true), (0.2f, false) })
+		{
+			TypeThrough(0, fPause);
+			Assert.Equal(bNew, m_Host.Show().Contains("on:m_Image[5]"));
+			Do("key Return");
+		}
 	}
 
 	/// <summary>The reward that opens the speed test, through the game's achievement check.</summary>
@@ -87,6 +104,7 @@ public class SpeedTests : GameTest
 			TypeThrough();
 			Assert.Equal("Topic4", Front);
 			Assert.Contains(s == "Speed3" ? "今までで3番目のスコアでした！" : "現在のところ3番目のスコアです", m_Host.Show());
+			Assert.Equal(s == "Speed3", m_Host.Show().Contains("on:m_Image[0]"));	// the rank badge
 			Do("key Return");
 		}
 		Assert.Equal("Rank", Front);

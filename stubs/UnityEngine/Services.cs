@@ -179,10 +179,11 @@ namespace UnityEngine
 		public bool loop;
 		public bool isPlaying { get; private set; }
 		public int oneShots { get; private set; }
+		public AudioClip lastOneShot { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Pause() { isPlaying = false; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { if (c != null) oneShots++; }
+		public void PlayOneShot(AudioClip c) { if (c != null) { oneShots++; lastOneShot = c; } }
 	}
 
 	public class Animator : Behaviour
