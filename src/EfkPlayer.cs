@@ -152,9 +152,7 @@ public static class EfkPlayer {
 	{
 		EfkPlayerSlot	slot = m_Slot[nSlot];
 		if(slot.NeedLoad) {
-			// Uses Now from the currently selected slot, read before m_nSlot is switched to nSlot
-			// below.
-			string	strEffect = slot.m_strPath+"/"+slot.m_strFiles[Now];
+			string	strEffect = slot.m_strPath+"/"+slot.m_strFiles[slot.m_nNow];
 			if( strEffect != slot.m_strLoadFile ) {
 				Debug.Log("strEffect = "+strEffect);
 				slot.m_EffekseerEffect = Resources.Load<Effekseer.EffekseerEffectAsset>( strEffect );

@@ -74,6 +74,12 @@ public class MyEffekseer : MonoBehaviour
 	
     public void Play()
     {
+		// Before Start has run there is no RectTransform either, so this Play also does nothing.
+		if (m_rtImage == null)
+		{
+            return;
+		}
+
 		Play(new Vector2(m_rtImage.localPosition.x, m_rtImage.localPosition.y));
 	}
 

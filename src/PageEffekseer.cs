@@ -436,8 +436,8 @@ public class PageEffekseer : PageAbstract
 		SetSlotUI();
 
 		// Makes OnDropChanged skip the reload from the dropdown, so the slot values just loaded
-		// are kept.
-		m_bSlotFlag = true;
+		// are kept. A dropdown already at 0 raises no change, so nothing is skipped then.
+		m_bSlotFlag = m_Dropdown.value != 0;
 		m_Dropdown.value = 0;
 	}
 

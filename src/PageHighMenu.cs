@@ -299,6 +299,12 @@ public class PageHighMenu : PageAbstract
         m_Title[0].gameObject.SetActive(true);
         m_Title[1].gameObject.SetActive(false);
         m_Title[2].gameObject.SetActive(false);
+        // Only the selected category's item stays shown.
+        for (int i = 0; i < (int)eLevelCategory.MAX; i++)
+        {
+            m_Item[i].gameObject.SetActive(false);
+            m_Item2[i].gameObject.SetActive(false);
+        }
         if (m_bEnglish)
         {
             m_Item[m_nTab].gameObject.SetActive(true);

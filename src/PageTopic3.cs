@@ -49,15 +49,18 @@ public class PageTopic3 : PageAbstract
 		}
 		int total = 0;
 		int total2 = 0;
-		// The averages add stages 0 to n, including any negative placeholder. For example, speeds
-		// 200, 220 and 240 average to 220.
+		int count = 0;
+		// The averages take the stages 0 to n that have a result; a negative placeholder is left
+		// out. For example, speeds 200, 220 and 240 average to 220.
 		for (int i = 0; i <= n; i++) {
+			if (m_Touch.GetSpeedData(i * 2) < 0) continue;
 			total += m_Touch.GetSpeedData(i * 2);
 			total2 += m_Touch.GetSpeedData(i * 2 + 1);
+			count++;
 		}
 
-		m_ResultText[6].text = (total / (n+1)).ToString() + "／分";
-		m_ResultText[7].text = (total2 / (n+1)).ToString() + "％";
+		m_ResultText[6].text = (total / count).ToString() + "／分";
+		m_ResultText[7].text = (total2 / count).ToString() + "％";
 	}
 
 	protected override void Start()

@@ -284,7 +284,8 @@ public class TypePart : My.Type
 			}
 
 			// Stepping back one character also steps back one romaji letter; at the start of an
-			// area it moves to the last letter of the previous area.
+			// area it moves to the last letter of the previous area. The character's mark is
+			// cleared.
 			--m_nNow;
 			--m_nPart;
 			if(m_nPart < 0){
@@ -292,6 +293,7 @@ public class TypePart : My.Type
 				GetRomeArea();
 				m_nPart = m_sbArea.Length - 1;
 			}
+			m_nCheck[m_nNow] = 0;
 			m_strInputTbl[m_nNow] = "";
 
 			RefreshInput();

@@ -227,25 +227,24 @@ public class TypeWord2 : My.Type
             int[] nSelect = new int[9];
             int main = 0;
             // nSelect[k] becomes the first index whose length is at least nRange[k]; with lengths
-            // 2,2,3,4 it starts 0,2,3.
+            // 2,2,3,4 it starts 0,2,3, and with lengths 2,2,4 it starts 0,2,2.
             for (int i = 0; i < m_WordInfo.Length; i++)
             {
-                if (m_WordInfo[i].nLength >= nRange[main])
+                while (main < 9 && m_WordInfo[i].nLength >= nRange[main])
                 {
                     nSelect[main] = i;
                     main++;
-
-                    if (main >= 9)
-                    {
-                        break;
-                    }
+                }
+                if (main >= 9)
+                {
+                    break;
                 }
             }
-            // If the word list runs out before length 10, the last slot falls back to the final
-            // index so the range for the longest lesson still has an end.
-            if (main < 9)
+            // If the word list runs out before length 10, the slots left fall back to the final
+            // index so the ranges of the longest lessons still have an end.
+            while (main < 9)
             {
-                nSelect[8] = m_WordInfo.Length - 1;
+                nSelect[main++] = m_WordInfo.Length - 1;
             }
 
             //	選択可能な長さから出題する単語を選ぶ

@@ -39,6 +39,8 @@ public class SpeedTests : GameTest
 		Do("click 3");
 		Do("click " + nLang);
 		Do("type d");
+		// The item of the tab left is hidden: only the chosen tab's shows
+		Assert.Single(Page<PageHighMenu>().m_Item.Concat(Page<PageHighMenu>().m_Item2), i => i.gameObject.activeSelf);
 		Do("click 1");
 		Assert.Equal(strPage, Front);
 		TypeThrough();

@@ -132,6 +132,14 @@ public class TutoTests : GameTest
 		Assert.Contains("[-- AUTO --] mine", Options[1]);
 		Assert.StartsWith("Effekseer  " + file, Options[3]);
 		Assert.Contains(" mine", Options[3]);
+		// A slot changed to with the dropdown at 0 takes the preset chosen next; a slot plays its own file
+		Do("call OnSlotChanged 1");
+		Do("call OnSlotChanged 2");
+		Do("set m_Dropdown 3");
+		Assert.Equal(file, EfkPlayer.File);
+		Do("call OnSlotChanged 3");
+		EfkPlayer.Play(2);
+		Assert.Equal("Effekseer/" + file, EfkPlayer.GetSlotData().m_strLoadFile);
 	}
 
 	[Fact]
