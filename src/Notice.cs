@@ -145,6 +145,8 @@ public class Notice : MonoBehaviour
 
     void Show()
     {
+        // A fade-out still running would hide the new notice when it ends.
+        iTween.Stop(gameObject);
         iTween.ValueTo(gameObject, iTween.Hash(
             "from", 0.0f,
             "to", 1.0f,

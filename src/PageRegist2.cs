@@ -86,7 +86,7 @@ public class PageRegist2 : PageAbstract
 		}
 
 		float fStart = Time.time;
-		var request = UnityWebRequest.Get(URLa);
+		using var request = UnityWebRequest.Get(URLa);
 		request.timeout = 3;
 		yield return request.SendWebRequest();
 		while( Time.time - fStart < 1.0f ){
@@ -114,7 +114,7 @@ public class PageRegist2 : PageAbstract
 			string[] strData = request.downloadHandler.text.Split('\n');
 			if( strData.Length < 5 || strData[0].IndexOf("[ERROR]") >= 0 ){
 				m_Text[0].text = "<color=#ff0000be>登録に失敗しました</color>";
-				m_Text[1].text = strData[1];
+				m_Text[1].text = strData.Length > 1 ? strData[1] : "";
 				yield break;
 			}
 

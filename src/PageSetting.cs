@@ -21,6 +21,8 @@ public class PageSetting : PageAbstract
 		User user = m_Touch.GetUser();
 		m_nRome = 1;
 		if( user.m_bRomeMode ){ m_nRome = 0; }
+		m_nAnime = 1;
+		if( user.m_bAnimation ){ m_nAnime = 0; }
 
 		for( int i = 0; i < 2; i++ ){
 			if( i == m_nRome ){

@@ -393,15 +393,14 @@ public class PageTopic2 : PageAbstract
 				m_Message[0].text = "なかなかのタイピングです";
 			}
 
-			// The correction count can replace the miss-based message. Note that fix equal to
-			// count matches none of the branches.
+			// The correction count can replace the miss-based message.
 			if (fix >= 10 && fix < count / 2) {
 				m_Message[0].text = (rnd == 0) ? "入力ミスが少し目立ちます" : "もう少し正確さを意識していきましょう";
 			}
 			else if (fix >= count / 2 && fix < count) {
 				m_Message[0].text = "入力ミスが目立ちます";
 			}
-			else if (fix > count) {
+			else if (fix >= count) {
 				m_Message[0].text = "もっと正確さを意識して練習しましょう";
 			}
 		}

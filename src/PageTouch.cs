@@ -206,7 +206,7 @@ public class PageTouch : PageAbstract
 
 	IEnumerator CheckVersion()
 	{
-		UnityWebRequest request = UnityWebRequest.Get("http://typing-game.example/info/version.txt");
+		using UnityWebRequest request = UnityWebRequest.Get("http://typing-game.example/info/version.txt");
 		request.timeout = 3;
 		yield return request.SendWebRequest();
 		if (request.isHttpError)
@@ -766,6 +766,11 @@ public class PageTouch : PageAbstract
 			}
 		}
 		RefreshCat();
+		// Photo cats made again while the page is open are shown at once, not at the next show.
+		if (m_bStart)
+		{
+			RefreshSpine();
+		}
 	}
 
 	public void OnMenu()

@@ -133,9 +133,7 @@ public class TypeWord : My.Type
 		int nLength = 0;
 
 		for (int i = 0; i < 50; i++) {
-			// Random.Range with ints excludes the upper bound, so the last word in the list is
-			// never picked.
-			int nWord = UnityEngine.Random.Range (0, m_strWord.Length-1);
+			int nWord = UnityEngine.Random.Range (0, m_WordInfo.Length);
 			// Words that would push the line past 68 characters are skipped; building stops at 65
 			// or after 50 tries, so a line may end shorter.
 			if ((nLength + m_WordInfo [nWord].nLength + 1) > 68) {

@@ -1,4 +1,4 @@
-// Stand-in for iTween, the tween library, with the part the game calls: ValueTo and Hash. As the real one, a
+// Stand-in for iTween, the tween library, with the part the game calls: ValueTo, Stop and Hash. As the real one, a
 // ValueTo is a component added to the target: each frame of the simulated clock it sends "onupdate" the value (from
 // "from" to "to" over "time" seconds after "delay", easing out as iTween's default easeOutExpo), and at the end
 // "oncomplete" to "oncompletetarget" (or the target), through SendMessage. It dies with the target.
@@ -34,6 +34,12 @@ public class iTween : MonoBehaviour
 		t.m_strComplete = args["oncomplete"] as string;
 		t.m_Complete = args["oncompletetarget"] as GameObject ?? target;
 		t.m_CompleteParams = args["oncompleteparams"];
+	}
+
+	/// <summary>Stops every tween on the target; none of them sends "oncomplete".</summary>
+	public static void Stop(GameObject target)
+	{
+		foreach (iTween t in target.GetComponents<iTween>()) Destroy(t);
 	}
 
 	void Update()
