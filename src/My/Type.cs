@@ -697,8 +697,7 @@ public abstract class Type
 			sb.Append("</color>");
 		}
 
-		string str = sb.ToString();
-		m_Touch.SetWeakKey(str);
+		m_Touch.SetWeakKey(sb.ToString());
 	}
 
 	public int GetCheckPer()
@@ -827,8 +826,7 @@ public abstract class Type
 	{
 		int	nCount = GetCount();
 		// Speed is characters per minute. For example, 30 characters in 20 s gives 90.
-		int nSpd = (int)(60 * (nCount/m_fPassTime));
-		return nSpd;
+		return (int)(60 * (nCount/m_fPassTime));
 	}
 
 	public virtual bool IsClear()
