@@ -247,8 +247,7 @@ public class TypeHome : My.Type
 		if( m_bNormal == true )
 		{
 			ExcelData ed = m_Touch.Excel;
-			Color textcolor = new Color(ed.Alphabet[m_nAlphabet].r/255f, ed.Alphabet[m_nAlphabet].g/255f, ed.Alphabet[m_nAlphabet].b/255f, ed.Alphabet[m_nAlphabet].a/255f);
-			CHANGE = textcolor;
+			CHANGE = new Color(ed.Alphabet[m_nAlphabet].r/255f, ed.Alphabet[m_nAlphabet].g/255f, ed.Alphabet[m_nAlphabet].b/255f, ed.Alphabet[m_nAlphabet].a/255f);
 			// Lesson alphabet 0 ignores the table colour and uses the same cyan as OVER_D or OVER.
 			if (m_nAlphabet == 0)
 			{
@@ -380,11 +379,11 @@ public class TypeHome : My.Type
 			}
 			if( m_nEffectType == 1 )
 			{
-				EfkPlayer.Play( 0, m_rtImage[0].position );
+				EfkPlayer.Play( (int)EFK.CORRECT_1, m_rtImage[0].position );
 			}
 			if (m_nEffectType == 2)
 			{
-				PlayEffectTween( 0, 2);
+				PlayEffectTween( 0, (int)PARTICLE.PARA0);
 			}
 
 			m_Keyboard.SetEffectPos( input );
@@ -461,7 +460,7 @@ public class TypeHome : My.Type
 			}
 			if( m_nEffectType == 1 )
 			{
-				EfkPlayer.Play( 1, m_rtImage[0].position );
+				EfkPlayer.Play( (int)EFK.MISS_2, m_rtImage[0].position );
 			}
 			if (m_nEffectType == 2)
 			{
@@ -525,8 +524,8 @@ public class TypeHome : My.Type
 			return;
 		}
 		// The gauge's third value is letters left to type, not hits.
-		int nHit = RUN_COUNT - m_nNow;
-		m_Page.RefreshGage( m_nNow, RUN_COUNT, nHit, Miss(), GetPer(), m_nCheckPer );
+		int nRest = RUN_COUNT - m_nNow;
+		m_Page.RefreshGage( m_nNow, RUN_COUNT, nRest, Miss(), GetPer(), m_nCheckPer );
 	}
 	void RefreshImage()
 	{
