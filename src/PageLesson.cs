@@ -91,7 +91,7 @@ public class PageLesson : PageAbstract
 		}
 
 		m_Touch.SetMenu(number);
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		m_Touch.Lesson = number;
 		m_Touch.Step = 0;
 		m_Touch.LoadScene = true;
@@ -185,7 +185,7 @@ public class PageLesson : PageAbstract
 
 			if (s == sa[i])
 			{
-				OnLessonClick((int)i);
+				OnLessonClick(i);
 				return;
 			}
 		}
@@ -199,7 +199,7 @@ public class PageLesson : PageAbstract
 			{
 				return;
 			}
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 			Record();
 		}
 	}
@@ -213,7 +213,7 @@ public class PageLesson : PageAbstract
 		}
 		else
 		{
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 			Lesson();
 		}
 	}
@@ -224,7 +224,7 @@ public class PageLesson : PageAbstract
 		// stays silent.
 		if (m_bStart)
 		{
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 		}
 
 		RefreshClear();
@@ -309,8 +309,8 @@ public class PageLesson : PageAbstract
 
 		Vector2 pos = new Vector2(-260, -8);
 		Vector2 size = new Vector2(230, 74);
-		Vector2 pos1 = new Vector2(14.2f, 8);
-		Vector2 pos2 = new Vector2(100, -1);
+		Vector2 posButtonText = new Vector2(14.2f, 8);
+		Vector2 posText = new Vector2(100, -1);
 
 		for (i = 0; i < 14; ++i)
 		{
@@ -323,8 +323,8 @@ public class PageLesson : PageAbstract
 
 			node.rtButton.localPosition = pos;
 			node.rtButton.sizeDelta = size;
-			node.rtButtonText.localPosition = pos1;
-			node.rtText.localPosition = pos2;
+			node.rtButtonText.localPosition = posButtonText;
+			node.rtText.localPosition = posText;
 
 			if (i < 9)
 			{
@@ -450,8 +450,8 @@ public class PageLesson : PageAbstract
 
 		Vector2 pos = new Vector2(-250, 0);
 		Vector2 size = new Vector2(220, 74);
-		Vector2 pos1 = new Vector2(10, 0);
-		Vector2 pos2 = new Vector2(80, -1);
+		Vector2 posButtonText = new Vector2(10, 0);
+		Vector2 posText = new Vector2(80, -1);
 
 		for (i = 0; i < 14; ++i)
 		{
@@ -459,10 +459,10 @@ public class PageLesson : PageAbstract
 
 			node.rtButton.localPosition = pos;
 			node.rtButton.sizeDelta = size;
-			node.rtButtonText.localPosition = pos1;
-			node.rtText.localPosition = pos2;
+			node.rtButtonText.localPosition = posButtonText;
+			node.rtText.localPosition = posText;
 			node.btn_text.text = "レッスン " + (i + 1);
-			node.button.image.sprite = m_Touch.GetButton2(6);
+			node.button.image.sprite = m_Touch.GetButton2(BUTTON2_IDX.RECORD);
 			node.ResetAlpha();
 
 			if (m_Touch.GetMenu(1) == 0)
