@@ -140,7 +140,7 @@ public class PageMiddle : TypeAbstract {
 
 		base.Start();
 
-        m_Touch.PlayBgm(1);
+        m_Touch.PlayBgm(BGM_IDX.TYPING);
 	}
 
 	protected override void OnShowComplete() {
@@ -174,7 +174,7 @@ public class PageMiddle : TypeAbstract {
 
 		// While the frame 1 is shown, effect 0 runs every 3.5 seconds and effect 1 follows it 0.5
 		// seconds later.
-		if( m_Frame[ 1].gameObject.activeSelf == true) {
+		if( m_Frame[ (int)eFrame.Cool].gameObject.activeSelf == true) {
 			
 			if( Time.time - m_fCoolTime > 3.5f) {
 				m_CoolEffect[ 0].Run();
@@ -330,7 +330,7 @@ public class PageMiddle : TypeAbstract {
 
         // Three frames are toggled here, so m_Frame needs at least three entries; frame 2 raises
         // the typing area higher.
-        for( var i = 0; i < 3; i++) {
+        for( var i = 0; i < (int)eFrame.MAX; i++) {
 		    m_Frame[ i].gameObject.SetActive(false);
         }
 
