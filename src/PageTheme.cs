@@ -83,7 +83,7 @@ public class PageTheme : PageAbstract
 	{
 		SetUser();
 
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 		Hide();
 	}
 
@@ -104,7 +104,7 @@ public class PageTheme : PageAbstract
 
 		// No sound during start-up, when isOn is changed by code.
 		if( m_bStart == true ){
-			m_Touch.PlaySE( 0 );
+			m_Touch.PlaySE( SE_IDX.OK );
 		}
 
 		m_nTheme = number;
@@ -135,7 +135,7 @@ public class PageTheme : PageAbstract
 			return;
 		}
 
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 		m_bAlready = true;
 		SetUser();
 		m_Touch.FirstNext( this );
@@ -144,7 +144,7 @@ public class PageTheme : PageAbstract
 	public void OnAlphabetClick( int number ) // 透明ボタン用
 	{
 		SelectAlphabet( number );
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 	}
 
 	// プライベート関数 //////////////////////////////////////////////
@@ -254,7 +254,7 @@ public class PageTheme : PageAbstract
 		if( Time.time - m_fEffectTime > 1.5f ){
 			m_SimpleTween.DORestartById("punch");
 			m_SimpleTween.DORestartById("fadein");
-			EfkPlayer.Play( 0, m_rtCoolEffect.position, 0.6f );
+			EfkPlayer.Play( EFK_IDX.COOL, m_rtCoolEffect.position, 0.6f );
 
 			m_YesTween.DORestartById("punch");
 			m_YesTween.DORestartById("fadein");
