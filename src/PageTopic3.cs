@@ -48,19 +48,19 @@ public class PageTopic3 : PageAbstract
 			}
 		}
 		int total = 0;
-		int total2 = 0;
+		int totalPer = 0;
 		int count = 0;
 		// The averages take the stages 0 to n that have a result; a negative placeholder is left
 		// out. For example, speeds 200, 220 and 240 average to 220.
 		for (int i = 0; i <= n; i++) {
 			if (m_Touch.GetSpeedData(i * 2) < 0) continue;
 			total += m_Touch.GetSpeedData(i * 2);
-			total2 += m_Touch.GetSpeedData(i * 2 + 1);
+			totalPer += m_Touch.GetSpeedData(i * 2 + 1);
 			count++;
 		}
 
 		m_ResultText[6].text = (total / count).ToString() + "／分";
-		m_ResultText[7].text = (total2 / count).ToString() + "％";
+		m_ResultText[7].text = (totalPer / count).ToString() + "％";
 	}
 
 	protected override void Start()
@@ -139,7 +139,7 @@ public class PageTopic3 : PageAbstract
 	protected override void ButtonClick(int nSel)
 	{
 		if (!IsOK()) return;
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		if(nSel == 0) {
 			m_Touch.SpeedNext();
 		}
