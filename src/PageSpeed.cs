@@ -47,7 +47,7 @@ public class PageSpeed : TypeAbstract
 		m_bChangeOrder = true;
 
 		base.Start();
-		m_Touch.PlayBgm(1);
+		m_Touch.PlayBgm(BGM_IDX.TYPING);
 	}
 
 	public override void Play()
