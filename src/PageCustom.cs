@@ -104,7 +104,7 @@ public class PageCustom : PageAbstract
 			m_nFrame	= user.m_nConfig[0][2];
 			m_nEffect	= user.m_nEffect[0];
 
-			m_Block[5].SetActive(true);
+			m_Block[EFFECT].SetActive(true);
 			m_Cat.enabled = true;
 		}
 
@@ -114,17 +114,17 @@ public class PageCustom : PageAbstract
 			// mapping.
 			m_nWordSet	= !user.m_bWordSet ? 1 : 0;
 			m_nAlphabet	= user.m_nConfig[1][0];
-			m_bCheck[0]	= user.m_bTranslate;
+			m_bCheck[YAKU]	= user.m_bTranslate;
 			// Low2 reads gauge and frame from row 0, the same row Low uses, so both modes share
 			// these two settings.
 			m_nGage		= user.m_nConfig[0][1];
 			m_nFrame	= user.m_nConfig[0][2];
 			m_nEffect	= user.m_nEffect[1];
 
-			m_Block[6].SetActive(true);
-			m_Block[5].SetActive(true);
-			m_Block[4].SetActive(false);
-			m_Block[7].SetActive(true);
+			m_Block[WORD_SET].SetActive(true);
+			m_Block[EFFECT].SetActive(true);
+			m_Block[TYPE].SetActive(false);
+			m_Block[WAYAKU].SetActive(true);
 			// Must match the layout OnWordSetChanged applies, or reopening the page would show a
 			// different arrangement.
 			if(m_nWordSet == 0)
@@ -148,7 +148,7 @@ public class PageCustom : PageAbstract
 			//スキン 低速3用
 			m_nGage		= user.m_nConfig[0][1];
 			m_nFrame	= user.m_nConfig[0][2];
-			m_Block[1].SetActive(false);
+			m_Block[LOW].SetActive(false);
 		}
 
 		if(page.m_strName == "Middle" || page.m_strName == "High")
@@ -163,8 +163,8 @@ public class PageCustom : PageAbstract
 				m_nFrame	= user.m_nConfig[5][2];
 			}
 
-			m_Block[1].SetActive(false);
-			m_Block[3].SetActive(false);
+			m_Block[LOW].SetActive(false);
+			m_Block[GAGE].SetActive(false);
 			C.SetLocalY(m_rtBlock[BASIC], 110);
 		}
 
@@ -174,19 +174,19 @@ public class PageCustom : PageAbstract
 			if(page.m_strName == "Middle2")
 			{
 				m_nFrame	= user.m_nConfig[3][2];
-				m_bCheck[1]	= user.m_nConfig[4][1] == 1 ? true : false;
-				m_bCheck[2]	= user.m_nConfig[4][0] == 1 ? true : false;
+				m_bCheck[RUBY]	= user.m_nConfig[4][1] == 1 ? true : false;
+				m_bCheck[INPUT]	= user.m_nConfig[4][0] == 1 ? true : false;
 			}
 			else
 			{
 				m_nFrame	= user.m_nConfig[5][2];
-				m_bCheck[1]	= user.m_nConfig[6][1] == 1 ? true : false;
-				m_bCheck[2]	= user.m_nConfig[6][0] == 1 ? true : false;
+				m_bCheck[RUBY]	= user.m_nConfig[6][1] == 1 ? true : false;
+				m_bCheck[INPUT]	= user.m_nConfig[6][0] == 1 ? true : false;
 			}
 
-			m_Block[1].SetActive(false);
-			m_Block[3].SetActive(false);
-			m_Block[2].SetActive(true);
+			m_Block[LOW].SetActive(false);
+			m_Block[GAGE].SetActive(false);
+			m_Block[JP].SetActive(true);
 			C.SetLocalY(m_rtBlock[BASIC], 110);
 			C.SetLocalPosition(m_rtBlock[JP], 105, -200);
 		}
@@ -272,7 +272,7 @@ public class PageCustom : PageAbstract
 		}
 
 		m_nType = number;
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
 		// This cast runs before the name check, so it throws if the previous page is not a
@@ -280,10 +280,10 @@ public class PageCustom : PageAbstract
 		PageLow	low = (PageLow)page;
 		if(page.m_strName == "Low")
 		{
-			bool	type = user.m_bNormalHome;
+			bool	bOld = user.m_bNormalHome;
 			user.m_bNormalHome = m_nType != 1 ? true : false;
 			// OnHomeChanged is called only when the value actually flips, not on every click.
-			if(user.m_bNormalHome != type)
+			if(user.m_bNormalHome != bOld)
 			{
 				low.OnHomeChanged();
 			}
@@ -308,7 +308,7 @@ public class PageCustom : PageAbstract
 		RectTransform	rtAlphabet	= m_AlphabetBox[number].GetComponent<RectTransform>();
 		rtFocus.localPosition = rtAlphabet.localPosition;
 
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
@@ -336,7 +336,7 @@ public class PageCustom : PageAbstract
 		}
 
 		m_nGage = number;
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
 		PageLow	low = (PageLow)page;
@@ -359,7 +359,7 @@ public class PageCustom : PageAbstract
 		}
 
 		m_nFrame = number;
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
 		if(page.m_strName.IndexOf("Low") >= 0)
@@ -396,7 +396,7 @@ public class PageCustom : PageAbstract
 		}
 
 		m_nEffect = number;
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
 		if(page.m_strName == "Low")
@@ -425,13 +425,13 @@ public class PageCustom : PageAbstract
 		}
 
 		m_nWordSet = number;
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
 		PageLow	low = (PageLow)page;
 		if(page.m_strName == "Low2")
 		{
-			bool	type = user.m_bWordSet;
+			bool	bOld = user.m_bWordSet;
 			// Index 0 stores true and index 1 false, the reverse of the toggle order.
 			user.m_bWordSet = m_nWordSet != 0 ? false : true;
 			if(m_nWordSet == 0)
@@ -447,7 +447,7 @@ public class PageCustom : PageAbstract
 				C.SetLocalPosition(m_rtBlock[WAYAKU], 570, 276);
 			}
 
-			if(user.m_bWordSet != type)
+			if(user.m_bWordSet != bOld)
 			{
 				low.OnWordSetChanged();
 			}
@@ -490,7 +490,7 @@ public class PageCustom : PageAbstract
 			return;
 		}
 
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
 		PageLow	low = (PageLow)page;
@@ -508,7 +508,7 @@ public class PageCustom : PageAbstract
 			return;
 		}
 
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
 		if(page.m_strName == "Middle2")
@@ -533,7 +533,7 @@ public class PageCustom : PageAbstract
 			return;
 		}
 
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		User	user = m_Touch.GetUser();
 		PageAbstract	page = m_Touch.GetPrevPage(this);
 		if(page.m_strName == "Middle2")
