@@ -258,7 +258,7 @@ public class PageCatPopup : PageAbstract
 			}
 
 			// スライダー
-			m_Slider.value = (float)(m_nHP) / (float)(MAX_GAGE);
+			m_Slider.value = (float)(m_nHP) / MAX_GAGE;
 
 			// クリア
 			if (m_nHP >= MAX_GAGE)
@@ -338,7 +338,7 @@ public class PageCatPopup : PageAbstract
 			{
 				m_nHP = 0;
 			}
-			m_Slider.value = (float)(m_nHP) / (float)(MAX_GAGE);
+			m_Slider.value = (float)(m_nHP) / MAX_GAGE;
 			m_Tween[0].DORestartById("shake");
 		}
 
@@ -494,7 +494,7 @@ public class PageCatPopup : PageAbstract
 	{
 		if (m_bStart == true)
 		{
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 		}
 		User User = m_Touch.GetUser();
 		User.m_bCatHand = m_Toggle.isOn;
