@@ -185,7 +185,7 @@ public class PageLow : TypeAbstract {
         if( m_Touch.Ready == false)  RefreshToggle();
         base.Start();
 
-        m_Touch.PlayBgm(1);
+        m_Touch.PlayBgm(BGM_IDX.TYPING);
     }
 
     protected override void OnShowComplete() {
@@ -203,18 +203,18 @@ public class PageLow : TypeAbstract {
     }
     
 	public override void Play() {
-        var nLastLesson = 0;
+        var nDelayCut = 0;
         
         // For "Low3" lessons 0 and 1 the focus delay is one step shorter; e.g. Step 3 gives delay
         // 2 instead of 3.
         if(m_strName == "Low3" && m_Touch.Lesson >= 0 && m_Touch.Lesson <= 1) {
-            nLastLesson = 1;
+            nDelayCut = 1;
         }
         else {
-            nLastLesson = 0;
+            nDelayCut = 0;
         }
 		if( m_Touch.Step == 0)  bd.SetDelayFocus( 0);
-		else  bd.SetDelayFocus( m_Touch.Step - nLastLesson);
+		else  bd.SetDelayFocus( m_Touch.Step - nDelayCut);
 
 
 		bd.Lesson = m_Touch.Lesson;
@@ -443,7 +443,7 @@ public class PageLow : TypeAbstract {
         FrameChanged(nFrame);
 
         // Frame 1 turns off the default text colour of the typing engine.
-        bool flag = (nFrame == 1);
+        bool flag = (nFrame == (int)eFrame.Cool);
         bd.SetDefaultColor(flag == false);
         bd.Refresh();
     }
@@ -469,16 +469,16 @@ public class PageLow : TypeAbstract {
             if( bNormalHome == true) {
             
                 m_Frame[ nFrame].gameObject.SetActive(true);
-                if(nFrame == 1) m_CoolEffect[ 0].Run();
+                if(nFrame == (int)eFrame.Cool) m_CoolEffect[ 0].Run();
             }
             else {
                 m_Frame[ nFrame + 3].gameObject.SetActive(true);
-                if(nFrame == 1) m_CoolEffect[ 2].Run();
+                if(nFrame == (int)eFrame.Cool) m_CoolEffect[ 2].Run();
             }
         }
         else {
             m_Frame[ nFrame].gameObject.SetActive(true);
-            if(nFrame == 1) m_CoolEffect[ 0].Run();
+            if(nFrame == (int)eFrame.Cool) m_CoolEffect[ 0].Run();
         }
     }
 
@@ -526,7 +526,7 @@ public class PageLow : TypeAbstract {
         m_nGage = user.m_nConfig[ 0][ 1];
         OnGageChanged( m_nGage);
 
-        bool flag = nFrame == 1;
+        bool flag = nFrame == (int)eFrame.Cool;
         bd.SetDefaultColor(flag == false);
 
         if( m_strName == "Low")  RefreshToggleLow( user);
@@ -535,7 +535,7 @@ public class PageLow : TypeAbstract {
     }
 
     void RefreshToggleLow( User user) {        
-        var nConfigCount = user.m_nConfig[ 0][ 0];
+        var nAlphaType = user.m_nConfig[ 0][ 0];
         var nEffectType = user.m_nEffect[ 0];
         
         // Normal home mode shows the single-key panel; otherwise the five-letter panel driven by
@@ -547,8 +547,8 @@ public class PageLow : TypeAbstract {
             var home = bd as TypeHome;
             
             home.Normal = true;
-            m_Touch.CreateAlpha( nConfigCount);
-            home.SetAlphabet( nConfigCount, 0);
+            m_Touch.CreateAlpha( nAlphaType);
+            home.SetAlphabet( nAlphaType, 0);
         }
         else {
             m_Typing[ 0].SetActive(false);
@@ -556,11 +556,11 @@ public class PageLow : TypeAbstract {
             
             var home = this.bd as TypeHome;
             
-            var bd = home.GetTypeWord2();
+            var bd2 = home.GetTypeWord2();
             
             home.Normal = false;
             
-            bd.SetMode( My.Type.MODE.MODE3);
+            bd2.SetMode( My.Type.MODE.MODE3);
             
             m_Input.enabled = false;
             
@@ -571,9 +571,9 @@ public class PageLow : TypeAbstract {
             m_rtBar.localPosition = new Vector2( -182, -52);
             m_Bar[ 0].fontSize = 125;
 
-            bd.SetFive(true);
-            m_Touch.CreateAlpha( nConfigCount);
-            bd.SetAlphabet( nConfigCount, 1);
+            bd2.SetFive(true);
+            m_Touch.CreateAlpha( nAlphaType);
+            bd2.SetAlphabet( nAlphaType, 1);
         }
         
         // bd here is the TypeWord2 in five-letter mode and the page's engine in normal mode.
@@ -583,7 +583,7 @@ public class PageLow : TypeAbstract {
     }
 
     void RefreshToggleLow2( User user) {
-        var nConfigCount = user.m_nConfig[ 1][ 0];
+        var nAlphaType = user.m_nConfig[ 1][ 0];
         var nEffectType = user.m_nEffect[ 1];
         
         var bd = this.bd as TypeWord2;
@@ -614,15 +614,15 @@ public class PageLow : TypeAbstract {
             for( var i = 0; i < m_Image.Length; i++)  m_Image[ i].enabled = true;
 
             bd.SetFive(false);
-            m_Touch.CreateAlpha( nConfigCount);
+            m_Touch.CreateAlpha( nAlphaType);
             
             // Lessons 0..3 use larger letters and a sub-text height that depends on the alphabet
             // type.
             if( m_Touch.Lesson <= 3) {
                 m_rtBar.localPosition = new Vector2( -227, -52);
                 m_Bar[ 0].fontSize = 125;
-                bd.SetAlphabet( nConfigCount, 1);
-                if( nConfigCount == 1) {
+                bd.SetAlphabet( nAlphaType, 1);
+                if( nAlphaType == 1) {
                     C.SetLocalY( m_rtSubText, 63);
                 }
                 else {
@@ -632,7 +632,7 @@ public class PageLow : TypeAbstract {
             else {
                 m_rtBar.localPosition = new Vector2( -235, -55);
                 m_Bar[ 0].fontSize = 92;
-                bd.SetAlphabet( nConfigCount, 2);
+                bd.SetAlphabet( nAlphaType, 2);
             }
         }
         
