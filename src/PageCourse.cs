@@ -60,9 +60,9 @@ public class PageCourse : PageAbstract
 		}
 		if (m_bStart == true)
 		{
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 		}
-		User User = m_Touch.GetUser();
+		User user = m_Touch.GetUser();
 		int nValue = 0;
 		if (m_Check[0].isOn == true)
 		{
@@ -70,7 +70,7 @@ public class PageCourse : PageAbstract
 		}
 		// Stored as 1 for on and 0 for off in m_nConfig[8], slots 0 and 1, which HelpCourse2 reads
 		// back.
-		User.m_nConfig[8][0] = nValue;
+		user.m_nConfig[8][0] = nValue;
 		m_Touch.SaveUser();
 	}
 
@@ -82,25 +82,25 @@ public class PageCourse : PageAbstract
 		}
 		if (m_bStart == true)
 		{
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 		}
-		User User = m_Touch.GetUser();
+		User user = m_Touch.GetUser();
 		int nValue = 0;
 		if (m_Check[1].isOn == true)
 		{
 			nValue = 1;
 		}
-		User.m_nConfig[8][1] = nValue;
+		user.m_nConfig[8][1] = nValue;
 		m_Touch.SaveUser();
 	}
 
 	private void HelpCourse()
 	{
-		string[] str = { "説明編", "練習編", "実践編" };
+		string[] strTuto = { "説明編", "練習編", "実践編" };
 
-		string[] str2 = { "基本練習", "英単語練習", "日本語練習" };
-		string[] str3 = { "英単語練習", "日本語練習", "" };
-		string[] str4 = { "英文", "日本文", "" };
+		string[] strLow = { "基本練習", "英単語練習", "日本語練習" };
+		string[] strMiddle = { "英単語練習", "日本語練習", "" };
+		string[] strHigh = { "英文", "日本文", "" };
 
 		string[] strF = { "(F)", "(J)", "(K)" };
 
@@ -115,7 +115,7 @@ public class PageCourse : PageAbstract
 			m_Button[2].gameObject.SetActive(true);
 			for (int cnt = 0; cnt < 3; cnt++)
 			{
-				m_ButtonText[cnt].text = str[cnt] + ButtonKey(strF[cnt]);
+				m_ButtonText[cnt].text = strTuto[cnt] + ButtonKey(strF[cnt]);
 				m_Button[cnt].image.sprite = m_Touch.GetButton2(1);
 			}
 			m_CloseButton.image.sprite = m_Touch.GetButton2(1);
@@ -143,7 +143,7 @@ public class PageCourse : PageAbstract
 			m_Button[2].gameObject.SetActive(true);
 			for (int cnt = 0; cnt < 3; cnt++)
 			{
-				m_ButtonText[cnt].text = str2[cnt] + ButtonKey(strF[cnt]);
+				m_ButtonText[cnt].text = strLow[cnt] + ButtonKey(strF[cnt]);
 				m_Button[cnt].image.sprite = m_Touch.GetButton2(2);
 			}
 			SwapPosition(m_rtButton[1], m_rtButton[2]);
@@ -174,7 +174,7 @@ public class PageCourse : PageAbstract
 			// string.
 			for (int cnt = 0; cnt < 3; cnt++)
 			{
-				m_ButtonText[cnt].text = str3[cnt] + ButtonKey(strF[cnt]);
+				m_ButtonText[cnt].text = strMiddle[cnt] + ButtonKey(strF[cnt]);
 				m_Button[cnt].image.sprite = m_Touch.GetButton2(3);
 			}
 			SwapPosition(m_rtButton[0], m_rtButton[1]);
@@ -201,7 +201,7 @@ public class PageCourse : PageAbstract
 			m_rtButton[3].localPosition = new Vector2(330.0f, nOffsetY - 180);
 			for (int cnt = 0; cnt < 2; cnt++)
 			{
-				m_ButtonText[cnt].text = str4[cnt] + ButtonKey(strF[cnt]);
+				m_ButtonText[cnt].text = strHigh[cnt] + ButtonKey(strF[cnt]);
 				m_Button[cnt].image.sprite = m_Touch.GetButton2(4);
 			}
 			m_CloseButton.image.sprite = m_Touch.GetButton2(4);
@@ -236,15 +236,15 @@ public class PageCourse : PageAbstract
 
 	private void HelpCourse2()
 	{
-		User User = m_Touch.GetUser();
+		User user = m_Touch.GetUser();
 
 
-		m_Check[0].isOn = (User.m_nConfig[8][0] == 1 ? true : false);
-		m_Check[1].isOn = (User.m_nConfig[8][1] == 1 ? true : false);
+		m_Check[0].isOn = (user.m_nConfig[8][0] == 1 ? true : false);
+		m_Check[1].isOn = (user.m_nConfig[8][1] == 1 ? true : false);
 
 		// While m_nRewardLV[5] is 0 the challenge button is greyed out and its scene and hotkey
 		// are cleared so it cannot start.
-		if (User.m_nRewardLV[5] == 0)
+		if (user.m_nRewardLV[5] == 0)
 		{
 			m_PopText.text = "<color=#0000ff>レッスンクリアの合計回数が5回に達する</color>";
 			m_PopText2.text = "をクリアするまで開放されません";
@@ -262,9 +262,9 @@ public class PageCourse : PageAbstract
 		{
 			m_PopText.text = "世界最速を目指しましょう！";
 			// A rank of 0 or less means no ranking, so the line is left empty.
-			if (User.m_nRank > 0)
+			if (user.m_nRank > 0)
 			{
-				m_PopText2.text = "現在" + (User.m_nRank).ToString() + "位にランクインしています";
+				m_PopText2.text = "現在" + (user.m_nRank).ToString() + "位にランクインしています";
 			}
 			else
 			{
