@@ -30,7 +30,7 @@ public class PagePopup : PageAbstract
 	{
 		if( !IsOK() ){ return; }
 		if( m_strName == "Popup3" ){
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 			if( nSel == 0 ){
 				((PageRome)m_Touch.GetPrevPage(this)).ResetRomeID();
 			}
@@ -38,7 +38,7 @@ public class PagePopup : PageAbstract
 		}
 		if( m_strName == "Popup4" ){
 			m_nRomePage++;
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 			if( m_nRomePage > 2 ){ Hide(); return; }
 			if( m_nRomePage == 1 ){
 				m_gRome[0].SetActive(false);
