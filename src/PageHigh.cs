@@ -77,10 +77,10 @@ public class PageHigh : TypeAbstract
                 user.m_nPlayNum[(int)eMenu.High2]++;
             }
             bd = m_Touch.GetTypeRomes();
-            TypeRomes typewords = (TypeRomes)bd;
-            typewords.SetText( m_Text, m_Input, m_InputPart, m_Bar );
-            typewords.SetHighText(m_Touch.GetHighText2());
-            typewords.Speed(false);
+            TypeRomes typeromes = (TypeRomes)bd;
+            typeromes.SetText( m_Text, m_Input, m_InputPart, m_Bar );
+            typeromes.SetHighText(m_Touch.GetHighText2());
+            typeromes.Speed(false);
             lesson = user.m_HighData2[Touch.HighMenu][Touch.HighMenu2];
         }
         bd.Reset("");
@@ -105,8 +105,8 @@ public class PageHigh : TypeAbstract
         {
             if (m_strName == "High2")
             {
-                CheckChanged(user.m_nConfig[6][1] == 1);
-                CheckChanged2(user.m_nConfig[6][0]==1);
+                CheckChanged(user.m_nConfig[(int)eMenu.High2][1] == 1);
+                CheckChanged2(user.m_nConfig[(int)eMenu.High2][0]==1);
             }
             FrameChanged(user.m_nConfig[5][2]);
         }
@@ -178,8 +178,7 @@ public class PageHigh : TypeAbstract
             {
                 bpm = (int)(60.0f * (bd.GetPassCount() / bd.GetTime()));
             }
-            string strTime = "経過時間  " + (nTime / 60).ToString() + "分" + (nTime % 60).ToString() + "秒 (" + bpm.ToString() + "／分)";
-            m_Time.text = strTime;
+            m_Time.text = "経過時間  " + (nTime / 60).ToString() + "分" + (nTime % 60).ToString() + "秒 (" + bpm.ToString() + "／分)";
             m_nPrevTime10 = m_nTime10;
         }
     }
@@ -193,15 +192,15 @@ public class PageHigh : TypeAbstract
     public void CheckChanged( bool flag )
     {
         // Only valid on the High2 page, where bd is a TypeRomes; the cast fails otherwise.
-        TypeRomes typewords = (TypeRomes)bd;
-        typewords.Ruby( flag );
+        TypeRomes typeromes = (TypeRomes)bd;
+        typeromes.Ruby( flag );
     }
 
     public void CheckChanged2(bool flag)
     {
-        TypeRomes typewords = (TypeRomes)bd;
+        TypeRomes typeromes = (TypeRomes)bd;
         // The checkbox means "show the part", so its value is inverted.
-        typewords.ErasePart(!flag);
+        typeromes.ErasePart(!flag);
     }
 
     /// <summary>
