@@ -39,9 +39,9 @@ public class TypeAbstract : PageAbstract {
         {
             // Printable keys go to m_DebugText[1] and others to [0], so the array needs at least
             // two entries.
-            int stage = 0;
+            int nIndex = 0;
             if( C.IsPrint(e.character))
-                stage = 1;
+                nIndex = 1;
 
             StringBuilder text = new StringBuilder();
             text.Append("C.IsPrint(e.character) = " + C.IsPrint(e.character).ToString());
@@ -49,7 +49,7 @@ public class TypeAbstract : PageAbstract {
             text.Append("\ne.functionKey) = " + e.functionKey.ToString());
             text.Append("\ne.keyCode.ToString() = " + e.keyCode.ToString());
             text.Append("\ne.character = " + e.character.ToString());
-            m_DebugText[stage].text = text.ToString();
+            m_DebugText[nIndex].text = text.ToString();
         }
 
         if (Global.rome)
