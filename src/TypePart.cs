@@ -246,11 +246,11 @@ public class TypePart : My.Type
 	public int Reaction()
 	{
 		m_nChange = 0;
-		bool flag = false;
+		bool bExpected = false;
 		// A buffered key equal to the expected character is accepted first, so backspace is
 		// ignored while the correct character is being typed.
 		if(InputBuffer.Now() == m_strText[m_nNow]){
-			flag = true;
+			bExpected = true;
 		}
 
 		if(Input.GetKeyUp(KeyCode.Backspace)){
@@ -258,7 +258,7 @@ public class TypePart : My.Type
 		}
 
 		// バックスペース
-		if(Input.GetKey(KeyCode.Backspace) && flag == false){
+		if(Input.GetKey(KeyCode.Backspace) && bExpected == false){
 			if(m_bBsValid == false){
 				return 0;
 			}
@@ -301,35 +301,35 @@ public class TypePart : My.Type
 			return NORMAL;
 		}
 
-		char c1;
+		char c;
 
-		if(flag){
-			c1 = m_strText[m_nNow];
+		if(bExpected){
+			c = m_strText[m_nNow];
 		}
 		else if(Global.rome){
 			if(InputBuffer.Length == 0){
 				return IDLE;
 			}
 
-			c1 = InputBuffer.Now();
-			c1 = char.ToLower(c1);
+			c = InputBuffer.Now();
+			c = char.ToLower(c);
 		}else{
 			if(KeyDownWo() == false){
 				if(InputBuffer.Length == 0){
 					return IDLE;
 				}
 
-				c1 = InputBuffer.Now();
-				c1 = char.ToLower(c1);
+				c = InputBuffer.Now();
+				c = char.ToLower(c);
 
 				// Keys are mapped to kana through m_KanaData; 0 means the key is not usable and
 				// the frame idles.
-				c1 = GetKanaChar(c1, m_strText[m_nNow]);
-				if(c1 == 0){
+				c = GetKanaChar(c, m_strText[m_nNow]);
+				if(c == 0){
 					return IDLE;
 				}
 			}else{
-				c1 = 'ｦ';
+				c = 'ｦ';
 			}
 		}
 
@@ -342,9 +342,9 @@ public class TypePart : My.Type
 			++m_nHit;
 		}
 
-		bool flag2 = false;
-		if(c1 == m_strText[m_nNow]){
-			flag2 = true;
+		bool bHit = false;
+		if(c == m_strText[m_nNow]){
+			bHit = true;
 			m_nCheck[m_nNow] = 1;
 
 			if(m_Mode == My.Type.MODE.MODE2){
@@ -352,8 +352,8 @@ public class TypePart : My.Type
 					m_Touch.PlaySE(1);
 				}
 			}
-		}else if(IsAutoModify(c1)){
-			flag2 = true;
+		}else if(IsAutoModify(c)){
+			bHit = true;
 
 			// After a different spelling is chosen, the text is rebuilt and the length difference
 			// is kept in Change, e.g. "si" swapped for "shi" gives +1.
@@ -387,13 +387,13 @@ public class TypePart : My.Type
 
 		// With backspace enabled, a miss still advances so the player can come back to it later;
 		// without it, a miss keeps the cursor where it is.
-		if(m_bBsValid || flag2){
+		if(m_bBsValid || bHit){
 			++m_nNow;
 		}
 
 		RefreshInput();
 
-		if(m_bBsValid == false && flag2 == false){
+		if(m_bBsValid == false && bHit == false){
 			return IDLE;
 		}
 
@@ -537,12 +537,12 @@ public class TypePart : My.Type
 			return false;
 		}
 
-		int nAccess = m_TypeRome.GetPartID(m_nAccess, m_nArea);
-		if(nAccess == -1){
+		int nID = m_TypeRome.GetPartID(m_nAccess, m_nArea);
+		if(nID == -1){
 			return false;
 		}
 
-		bool flag = false;
+		bool bModify = false;
 
 		// With backspace enabled, switching spelling is refused while any earlier character is
 		// still marked as a miss.
@@ -555,12 +555,12 @@ public class TypePart : My.Type
 		}
 
 		// しゃあってかいたらしや
-		if(nAccess == 125 && m_nPart == 1 && m_nRomePart[m_nArea] == 0){
-			bool flag2 = false;
+		if(nID == 125 && m_nPart == 1 && m_nRomePart[m_nArea] == 0){
+			bool bNextPart = false;
 			int nNext = m_TypeRome.GetPartID(m_nAccess, m_nArea+1);
 			if(nNext == -1){
 				nNext = m_TypeRome.GetPartID(m_nAccess+1, 0);
-				flag2 = true;
+				bNextPart = true;
 			}
 			if(nNext == -1){
 				// For these ranges of the next ID, no implicit N is allowed.
@@ -572,10 +572,10 @@ public class TypePart : My.Type
 					string str = m_TypeRome.GetRome(nNext, i);
 					if(str != null){
 						if(c == str[0]){
-							flag = true;
+							bModify = true;
 							m_nRomePart[m_nArea] = 1;
 							m_bAutoN = true;
-							if(flag2){
+							if(bNextPart){
 								m_bAutoNStep = true;
 							}
 							break;
@@ -588,14 +588,14 @@ public class TypePart : My.Type
 		for(int i = 0; i < 3; i++){
 			string str;
 			m_sbArea2.Length = 0;
-			if(nAccess < 5000){
-				str = m_TypeRome.GetRome(nAccess, i);
+			if(nID < 5000){
+				str = m_TypeRome.GetRome(nID, i);
 				if(str == null){
 					continue;
 				}
 				m_sbArea2.Append(str);
 			}else{
-				str = m_TypeRome.GetRome(nAccess-5000, i);
+				str = m_TypeRome.GetRome(nID-5000, i);
 				if(str == null){
 					continue;
 				}
@@ -618,7 +618,7 @@ public class TypePart : My.Type
 					// 入力文字が指定ローマ字の場合
 					if(c == cWrite){
 						// 成功
-						flag = true;
+						bModify = true;
 						m_nRomePart[m_nArea] = i;
 						break;
 					}
@@ -628,30 +628,30 @@ public class TypePart : My.Type
 
 		}
 
-		return flag;
+		return bModify;
 	}
 
 	void CreateText()
 	{
-		StringBuilder str = new StringBuilder();
+		StringBuilder sb = new StringBuilder();
 		for(int i = 0 ; i < 5; i++){
-			int nAccess = m_TypeRome.GetPartID(m_nAccess, i);
-			if(nAccess < 0){
+			int nID = m_TypeRome.GetPartID(m_nAccess, i);
+			if(nID < 0){
 				break;
 			}
 			string s;
-			if(nAccess < 5000){
-				s = m_TypeRome.GetRome(nAccess, m_nRomePart[i]);
+			if(nID < 5000){
+				s = m_TypeRome.GetRome(nID, m_nRomePart[i]);
 				C.ASSERT(s != null);
-				str.Append(s);
+				sb.Append(s);
 			}else{
-				s = m_TypeRome.GetRome((nAccess-5000), m_nRomePart[i]);
+				s = m_TypeRome.GetRome((nID-5000), m_nRomePart[i]);
 				C.ASSERT(s != null);
-				str.Append(s[0]);
-				str.Append(s);
+				sb.Append(s[0]);
+				sb.Append(s);
 			}
 		}
-		m_strText = str.ToString();
+		m_strText = sb.ToString();
 	}
 
 	// ワ行の事前入力モード
