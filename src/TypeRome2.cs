@@ -150,8 +150,8 @@ public class TypeRome2 : My.Type
 	public override void ResetWeak( string str)
 	{
 		// ターゲットの文を作る
-		string tstr1 = "asdfghjklqwertyuiopzxcvbnm-";
-		string tstr2 = "ｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙ" +
+		string strRomeKey = "asdfghjklqwertyuiopzxcvbnm-";
+		string strKanaKey = "ｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙ" +
 						 "ﾚﾛﾜｦﾝｧｨｩｪｫｬｭｮｯｰﾞﾟ";
 		// An empty string resets the weak-key record over the whole romaji or half-width kana key
 		// set, depending on the input mode.
@@ -159,11 +159,11 @@ public class TypeRome2 : My.Type
 		{
 			if( Global.rome)
 			{
-				str = tstr1;
+				str = strRomeKey;
 			}
 			else
 			{
-				str = tstr2;
+				str = strKanaKey;
 			}
 		}
 
@@ -428,7 +428,7 @@ public class TypeRome2 : My.Type
 				m_fStartTime = m_fInputTime = Time.time;
 			}
 			
-			char nChar = m_TypeRome.NowChar();
+			char cNow = m_TypeRome.NowChar();
 			bool flag = m_TypeRome.Reaction();
 			if( m_nPreMiss != m_TypeRome.Miss())
 			{
@@ -446,7 +446,7 @@ public class TypeRome2 : My.Type
 				// interval.
 				if( GetPassCount() > 1)
 				{
-					AddInputTime( nChar, Time.time - m_fInputTime);
+					AddInputTime( cNow, Time.time - m_fInputTime);
 				}
 				m_fInputTime = Time.time;
             
