@@ -29,18 +29,18 @@ public class PageShortcut : PageAbstract
 		if( m_bTransition ){ return; }
 		if( !m_Touch.IsFrontPage(this) ){ return; }
 
-		int speedtype = number;
+		int nType = number;
 		int num = 0;
-		if( number >= 0 && number <= 2 ){ speedtype = 1; num = number; }
-		if( number >= 3 && number <= 4 ){ speedtype = 2; num = number-3; }
-		if( number >= 5 ){ speedtype = 3; num = number-5; }
+		if( number >= 0 && number <= 2 ){ nType = 1; num = number; }
+		if( number >= 3 && number <= 4 ){ nType = 2; num = number-3; }
+		if( number >= 5 ){ nType = 3; num = number-5; }
 
 		if( m_Touch.IsPractice() ){
 			m_Touch.PlayBgm(0);
 		}
 		m_Touch.PlaySE(0);
 		m_bAlready = true;
-		m_Touch.Shortcut(speedtype, num);
+		m_Touch.Shortcut(nType, num);
 	}
 
 	public void OnExit()
