@@ -96,10 +96,10 @@ public abstract class PageAbstract : MonoBehaviour
 
         // Pages listed here are shown as overlays: they neither dim nor disable the page beneath
         // them.
-        string [] str = new string[] { "First", "First2", "Theme", "Topic2", "Topic3", "Topic4", "Popup", "Popup3", "Popup4", "Menu", "Regist2", "Setting", "Shortcut", "Custom", "Effekseer", "Debug"};
-        m_strIgnore = new string[str.Length];
-        for (int i = 0; i < str.Length; i++)
-            m_strIgnore[i] = str[i];
+        string [] strIgnore = new string[] { "First", "First2", "Theme", "Topic2", "Topic3", "Topic4", "Popup", "Popup3", "Popup4", "Menu", "Regist2", "Setting", "Shortcut", "Custom", "Effekseer", "Debug"};
+        m_strIgnore = new string[strIgnore.Length];
+        for (int i = 0; i < strIgnore.Length; i++)
+            m_strIgnore[i] = strIgnore[i];
 
         //메인 카메라
         GameObject cam = Global.camera;
