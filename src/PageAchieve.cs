@@ -107,7 +107,7 @@ public class PageAchieve : PageAbstract
 
             node.text[2].text = pass.ToString() + "/" + num.ToString();
             // A num of 0 would make the fill value NaN or infinite.
-            node.slider.value = (float)pass / (float)num;
+            node.slider.value = (float)pass / num;
 
             if (m_Touch.IsAchieve(index[i]))
             {
