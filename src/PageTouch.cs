@@ -222,8 +222,7 @@ public class PageTouch : PageAbstract
 		else
 		{
 			int version;
-			bool result = int.TryParse(request.downloadHandler.text, out version);
-			if (result)
+			if (int.TryParse(request.downloadHandler.text, out version))
 			{
 				// Only versions from 100 to 1000 are accepted, so an empty, garbled or
 				// out-of-range reply shows nothing. A parse failure is also silent, unlike an HTTP
