@@ -513,7 +513,7 @@ public abstract class PageAbstract : MonoBehaviour
         if (m_strScene[nSel].Length > 0)
         {
             m_Touch.SetMenu(nSel);
-            m_Touch.PlaySE(0);
+            m_Touch.PlaySE(SE_IDX.OK);
             // LoadScene blocks any further input until the new page's OnShowComplete clears it.
             m_Touch.LoadScene = true;
 
@@ -529,7 +529,7 @@ public abstract class PageAbstract : MonoBehaviour
         if (m_bCloseChangeBgm)
             m_Touch.PlayBgm(0);
 
-        m_Touch.PlaySE(0);
+        m_Touch.PlaySE(SE_IDX.OK);
 
         if (m_nCloseNum <= 1)
         {
@@ -551,7 +551,7 @@ public abstract class PageAbstract : MonoBehaviour
         if (!IsOK())
             return false;
 
-        m_Touch.PlaySE(0);
+        m_Touch.PlaySE(SE_IDX.OK);
         m_Touch.LoadScene = true;
 
         SceneManager.LoadSceneAsync(str, LoadSceneMode.Additive);

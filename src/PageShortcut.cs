@@ -38,7 +38,7 @@ public class PageShortcut : PageAbstract
 		if( m_Touch.IsPractice() ){
 			m_Touch.PlayBgm(0);
 		}
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		m_bAlready = true;
 		m_Touch.Shortcut(nType, num);
 	}

@@ -430,7 +430,7 @@ public class PageTouch : PageAbstract
 			nClear += user.m_nIllustClear[i];
 			if (nClear >= 3) break;
 		}
-		if (m_Touch.IsAchieve(28) && nClear < 3)
+		if (m_Touch.IsAchieve(Achieve.ALL_CLEAR_NUM) && nClear < 3)
 		{
 			m_Note.enabled = true;
 			return;
@@ -751,7 +751,7 @@ public class PageTouch : PageAbstract
 		user.m_nCat = number;
 		if (m_bStart)
 		{
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 		}
 		for (int i = 0; i < 6; i++)
 		{
