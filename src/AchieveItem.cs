@@ -104,49 +104,47 @@ public class Achieve
 			m_Achieve[i] = null;
 
 		//			報酬種類, 数	条件				// アチーブメント名
-		m_Achieve[Achieve.CAT_CLEAR]		= new AchieveItem( NON,		SPEED_UPDATE,  "ねこタッチ（写真）を30回クリアする" );
+		m_Achieve[Achieve.CAT_CLEAR]		= new AchieveItem( NON,		30,  "ねこタッチ（写真）を30回クリアする" );
 		m_Achieve[Achieve.CAT_CLEAR2]		= new AchieveItem( PHOTO,   100,  "ねこタッチ（写真）を100回クリアする" );
 		m_Achieve[Achieve.CAT_FULL_CLEAR]	= new AchieveItem( NON,     10,  "ねこタッチ（写真）の完全クリア|10枚を達成する" );
-		m_Achieve[Achieve.CAT_FULL_CLEAR2]	= new AchieveItem( PHOTO,   SPEED_UPDATE,  "ねこタッチ（写真）の完全クリア|30枚を達成する" );
+		m_Achieve[Achieve.CAT_FULL_CLEAR2]	= new AchieveItem( PHOTO,   30,  "ねこタッチ（写真）の完全クリア|30枚を達成する" );
 
-		m_Achieve[Achieve.ILLUST_CLEAR]		= new AchieveItem( NON,		SPEED_UPDATE,  "ねこタッチ（イラスト）を30回クリアする" );
+		m_Achieve[Achieve.ILLUST_CLEAR]		= new AchieveItem( NON,		30,  "ねこタッチ（イラスト）を30回クリアする" );
 		m_Achieve[Achieve.ILLUST_CLEAR2]	= new AchieveItem( ILLUST,  100,  "ねこタッチ（イラスト）を100回クリアする" );
 		m_Achieve[Achieve.ILLUST_FULL_CLEAR]	= new AchieveItem( NON,     10,  "ねこタッチ（イラスト）の完全クリア|10枚を達成する" );
-		m_Achieve[Achieve.ILLUST_FULL_CLEAR2]	= new AchieveItem( ILLUST,  SPEED_UPDATE,  "ねこタッチ（イラスト）の完全クリア|30枚を達成する" );
+		m_Achieve[Achieve.ILLUST_FULL_CLEAR2]	= new AchieveItem( ILLUST,  30,  "ねこタッチ（イラスト）の完全クリア|30枚を達成する" );
 
 		m_Achieve[Achieve.CAT_TOUCH]		= new AchieveItem( NON,		500,  "猫のタッチ回数が500回に達する" );
 		m_Achieve[Achieve.CAT_TOUCH2]		= new AchieveItem( NON,    3000,  "猫のタッチ回数が3000回に達する" );
 		m_Achieve[Achieve.CAT_TOUCH3]		= new AchieveItem( NON,   10000,  "猫のタッチ回数が10000回に達する" );
 
 		m_Achieve[Achieve.TUTO_CLEAR]	= new AchieveItem( NON,  	3,  "チュートリアルを最後まで進める" );
-		m_Achieve[Achieve.LOW_CLEAR]	= new AchieveItem( NON,  	MIDDLE_CLEAR2,  "初級コース 基本練習を全て|クリアする" );
+		m_Achieve[Achieve.LOW_CLEAR]	= new AchieveItem( NON,  	14,  "初級コース 基本練習を全て|クリアする" );
 		m_Achieve[Achieve.LOW2_CLEAR]	= new AchieveItem( NON,  	7,  "初級コース 英単語練習を全て|クリアする" );
 		m_Achieve[Achieve.LOW3_CLEAR]	= new AchieveItem( BGM,		7,  "初級コース 日本語練習を全て|クリアする" );
 		m_Achieve[Achieve.LOW_CLEAR_NUM]	= new AchieveItem( NON, 	60,  "初級コースのレッスンを合計60回|クリアする" );
 		m_Achieve[Achieve.MIDDLE_CLEAR]		= new AchieveItem( BKGND,  	10,  "中級コース 英単語練習でレッスン|10までクリアする" );
-		m_Achieve[Achieve.MIDDLE_CLEAR2]	= new AchieveItem( NON,  	MIDDLE_CLEAR2,  "中級コース 英単語練習を全て|クリアする" );
-		m_Achieve[Achieve.MIDDLE_CLEAR_NUM] = new AchieveItem( NON,  	SPEED_UPDATE,  "中級コース 英単語練習のレッスンを|合計30回クリアする" );
+		m_Achieve[Achieve.MIDDLE_CLEAR2]	= new AchieveItem( NON,  	14,  "中級コース 英単語練習を全て|クリアする" );
+		m_Achieve[Achieve.MIDDLE_CLEAR_NUM] = new AchieveItem( NON,  	30,  "中級コース 英単語練習のレッスンを|合計30回クリアする" );
 		m_Achieve[Achieve.MIDDLE_CLEAR_NUM2] = new AchieveItem( NON,  	100,  "中級コース 英単語練習のレッスンを|合計100回クリアする" );
 		m_Achieve[Achieve.MIDDLE2_CLEAR]	= new AchieveItem( PHOTO,  	10,  "中級コース 日本語練習でレッスン|10までクリアする" );
-		m_Achieve[Achieve.MIDDLE2_CLEAR2]	= new AchieveItem( NON, 	MIDDLE_CLEAR2,  "中級コース 日本語練習を全て|クリアする" );
-		m_Achieve[Achieve.MIDDLE2_CLEAR_NUM] = new AchieveItem( NON, 	SPEED_UPDATE,  "中級コース 日本語練習のレッスンを|合計30回クリアする" );
+		m_Achieve[Achieve.MIDDLE2_CLEAR2]	= new AchieveItem( NON, 	14,  "中級コース 日本語練習を全て|クリアする" );
+		m_Achieve[Achieve.MIDDLE2_CLEAR_NUM] = new AchieveItem( NON, 	30,  "中級コース 日本語練習のレッスンを|合計30回クリアする" );
 		m_Achieve[Achieve.MIDDLE2_CLEAR_NUM2] = new AchieveItem( NON, 	100,  "中級コース 日本語練習のレッスンを|合計100回クリアする" );
-		m_Achieve[Achieve.HIGH_CLEAR]		= new AchieveItem( NON,  	ACHIEVE_NUM2,  "上級コース 英文練習を全て|クリアする" );
-		m_Achieve[Achieve.HIGH_SPEED]		= new AchieveItem( ILLUST,	ACHIEVE_NUM2,  "上級コース 英文練習の全てで|240文字／分を達成する" );
-		m_Achieve[Achieve.HIGH_SPEED2]		= new AchieveItem( NON, 	ACHIEVE_NUM2,  "上級コース 英文練習の全てで|300文字／分を達成する" );
-		m_Achieve[Achieve.HIGH2_CLEAR]		= new AchieveItem( NON, 	ILLUST_CLEAR,  "上級コース 日本文練習を全て|クリアする" );
-		m_Achieve[Achieve.HIGH2_SPEED]		= new AchieveItem( BGM,		ILLUST_CLEAR,  "上級コース 日本文練習の全てで|250打鍵数／分を達成する" );
-		m_Achieve[Achieve.HIGH2_SPEED2]		= new AchieveItem( NON, 	ILLUST_CLEAR,  "上級コース 日本文練習の全てで|320打鍵数／分を達成する" );
+		m_Achieve[Achieve.HIGH_CLEAR]		= new AchieveItem( NON,  	33,  "上級コース 英文練習を全て|クリアする" );
+		m_Achieve[Achieve.HIGH_SPEED]		= new AchieveItem( ILLUST,	33,  "上級コース 英文練習の全てで|240文字／分を達成する" );
+		m_Achieve[Achieve.HIGH_SPEED2]		= new AchieveItem( NON, 	33,  "上級コース 英文練習の全てで|300文字／分を達成する" );
+		m_Achieve[Achieve.HIGH2_CLEAR]		= new AchieveItem( NON, 	35,  "上級コース 日本文練習を全て|クリアする" );
+		m_Achieve[Achieve.HIGH2_SPEED]		= new AchieveItem( BGM,		35,  "上級コース 日本文練習の全てで|250打鍵数／分を達成する" );
+		m_Achieve[Achieve.HIGH2_SPEED2]		= new AchieveItem( NON, 	35,  "上級コース 日本文練習の全てで|320打鍵数／分を達成する" );
 		m_Achieve[Achieve.ALL_CLEAR]	= new AchieveItem( ILLUST, 	124,  "全レッスンをクリアする" );
 		m_Achieve[Achieve.ALL_CLEAR_NUM]	= new AchieveItem( SPEED, 	5,  "レッスンクリアの合計回数が|5回に達する" );
 		m_Achieve[Achieve.ALL_CLEAR_NUM2]	= new AchieveItem( NON, 	300,  "レッスンクリアの合計回数が|300回に達する" );
 		m_Achieve[Achieve.SPEED_UPDATE]	= new AchieveItem( NON, 	10,  "スピードテストで10回記録を|更新する" );
 		m_Achieve[Achieve.SPEED_RANKIN]	= new AchieveItem( NON, 	1,  "スピードテストで1000位以内に|ランクインする" );
 		m_Achieve[Achieve.ACHIEVE_NUM]	= new AchieveItem( BGM,		5,  "アチーブメントを5個クリアする" );
-		// LOW_CLEAR_NUM is 12, matching "12個". On the next line, MIDDLE2_CLEAR_NUM2 is 20,
-		// matching "20個".
-		m_Achieve[Achieve.ACHIEVE_NUM2]	= new AchieveItem( PHOTO,	LOW_CLEAR_NUM,  "アチーブメントを12個クリアする" );
-		m_Achieve[Achieve.ACHIEVE_NUM3]	= new AchieveItem( BKGND, 	MIDDLE2_CLEAR_NUM2,  "アチーブメントを20個クリアする" );
+		m_Achieve[Achieve.ACHIEVE_NUM2]	= new AchieveItem( PHOTO,	12,  "アチーブメントを12個クリアする" );
+		m_Achieve[Achieve.ACHIEVE_NUM3]	= new AchieveItem( BKGND, 	20,  "アチーブメントを20個クリアする" );
 	}
 
 	/// <summary>
@@ -187,9 +185,7 @@ public class Achieve
 		// reward above 6 falls outside the array.
 		string[]	rw = { "", "猫の写真が増える", "猫のイラストが増える", "背景画像が増える", "選択できる音楽が増える", "スピードテスト、ねこタッチが開放される", "選択できる猫のキャラクターが増える" };
 
-		int	n = m_Achieve[nID].reward;
-
-		return rw[n];
+		return rw[m_Achieve[nID].reward];
 	}
 
 	public int Num( int nID )
