@@ -127,7 +127,7 @@ public class PageTopic2 : PageAbstract
 	protected override void ButtonClick(int nSel)
 	{
 		if (!IsOK()) return;
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 		if (nSel == 0) {
 			m_Touch.GetPrevPage(this).Play();
 			Hide();
@@ -330,7 +330,7 @@ public class PageTopic2 : PageAbstract
 		// Accuracy is computed from the hits after subtracting misses. For example, 50 hits and 2
 		// misses give (48/50)*100 = 96. If hit is 0 the float division gives NaN or infinity, and
 		// the int cast is then unspecified.
-		int per = (int)(((float)hit - (float)miss) / (float)hit * 100.0f);
+		int per = (int)(((float)hit - miss) / hit * 100.0f);
 		int checkper = type.CheckPer;
 		string[] strMsg1 = { "まさに正確なタイピングです", "ミスの少ないすばらしいタイピングです", "なかなかのタイピングです" };
 		if (per >= checkper) {
