@@ -25,7 +25,7 @@ public class PageRome : PageAbstract
 		RomeNode rn = ((PointerEventData)eventData).pointerPress.GetComponent<RomeNode>();
 		m_Touch.PlusRomeID(rn.id);
 		rn.text2.text = m_Touch.GetRome(rn.id);
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 	}
 
 	public void OnChangePage()
@@ -34,7 +34,7 @@ public class PageRome : PageAbstract
 		if( m_nPage > 1 ){ m_nPage = 0; }
 		m_Button[1].image.sprite = m_Touch.GetRomeSprite(2+m_nPage);
 		m_PageText.text = (m_nPage+1).ToString() + "/2";
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 
 		if( m_nPage == 0 ){
 			m_Sheet[0].SetActive(true);
