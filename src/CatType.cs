@@ -111,9 +111,9 @@ public class CatType
 
 		// タッチ
 		m_bInputCat = true;
-		User User = m_Touch.GetUser();
-		User.m_nCatTouch++;
-		m_Page.m_TouchText.text = User.m_nCatTouch.ToString();
+		User user = m_Touch.GetUser();
+		user.m_nCatTouch++;
+		m_Page.m_TouchText.text = user.m_nCatTouch.ToString();
 		Pop(m_Page.m_Plus);
 		if ((Time.time - m_fFocusTime < CRITICAL_TIME) && (Random.Range(0, CRITICAL_RATE) == 0))
 		{
