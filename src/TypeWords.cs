@@ -85,17 +85,17 @@ public class TypeWords : My.Type
     {
         m_nAccess = 0;
 
-        string[] temp;
+        string[] lines;
 
         //正解形から文字列をセンテンス単位で区切る
-        temp = m_strHighText.Split('\n');
-        m_nLineNum = temp.Length - 1;
+        lines = m_strHighText.Split('\n');
+        m_nLineNum = lines.Length - 1;
         for (int i = 0; i < m_nLineNum; i++)
         {
             m_nBSLine[i] = 0;
             m_nMissLine[i] = 0;
 
-            m_TypeWords[i].InitString(temp[i + 1]);
+            m_TypeWords[i].InitString(lines[i + 1]);
         }
         for (int i = m_nLineNum; i < MAX_LINE; i++)
         {
@@ -155,15 +155,15 @@ public class TypeWords : My.Type
     /// </summary>
     public override float GetTime()
     {
-        float temp;
-        temp = Time.time;
+        float now;
+        now = Time.time;
 
         if (m_TypeWords[0].GetStartTime() == 0)
         {
             return 0;
         }
 
-        return temp - m_TypeWords[0].GetStartTime();
+        return now - m_TypeWords[0].GetStartTime();
     }
 
     public override void ShiftStartTime(float f)
