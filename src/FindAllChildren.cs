@@ -11,19 +11,19 @@ public static class FindAllChildren{
 	{
 		if(obj.activeSelf==false){return null;}
 		// This returns the object's own Transform, so the loop below walks its direct children.
-		Transform child = obj.GetComponentInChildren<Transform>();
-		if (child.childCount == 0) { return null; }
+		Transform parent = obj.GetComponentInChildren<Transform>();
+		if (parent.childCount == 0) { return null; }
 		
-		foreach (Transform transform in child)
+		foreach (Transform child in parent)
 		{
-			if (transform.gameObject.name ==name)
+			if (child.gameObject.name ==name)
 			{
-				return transform.gameObject;
+				return child.gameObject;
 			}
-			GameObject gameObject = Find(transform.gameObject,name);
-			if (gameObject != null)
+			GameObject found = Find(child.gameObject,name);
+			if (found != null)
 			{
-				return gameObject;
+				return found;
 			}
 		}
 		
@@ -35,16 +35,16 @@ public static class FindAllChildren{
 	/// </summary>
 	public static void SetActive(GameObject obj, string name, bool flag)
 	{
-		Transform child = obj.GetComponentInChildren<Transform>(true);
-		if (child.childCount == 0) { return; }
+		Transform parent = obj.GetComponentInChildren<Transform>(true);
+		if (parent.childCount == 0) { return; }
 		
-		foreach (Transform transform in child)
+		foreach (Transform child in parent)
 		{
-			if (transform.gameObject.name ==name)
+			if (child.gameObject.name ==name)
 			{
-				transform.gameObject.SetActive(flag);
+				child.gameObject.SetActive(flag);
 			}
-			SetActive(transform.gameObject,name,flag);
+			SetActive(child.gameObject,name,flag);
 		}
 	}
 }
