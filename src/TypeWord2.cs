@@ -225,26 +225,26 @@ public class TypeWord2 : My.Type
             //コースのタイプ数を選択
             int[] nRange = { 2, 3, 4, 5, 6, 7, 8, 9, 10 };
             int[] nSelect = new int[9];
-            int main = 0;
+            int nSlot = 0;
             // nSelect[k] becomes the first index whose length is at least nRange[k]; with lengths
             // 2,2,3,4 it starts 0,2,3, and with lengths 2,2,4 it starts 0,2,2.
             for (int i = 0; i < m_WordInfo.Length; i++)
             {
-                while (main < 9 && m_WordInfo[i].nLength >= nRange[main])
+                while (nSlot < 9 && m_WordInfo[i].nLength >= nRange[nSlot])
                 {
-                    nSelect[main] = i;
-                    main++;
+                    nSelect[nSlot] = i;
+                    nSlot++;
                 }
-                if (main >= 9)
+                if (nSlot >= 9)
                 {
                     break;
                 }
             }
             // If the word list runs out before length 10, the slots left fall back to the final
             // index so the ranges of the longest lessons still have an end.
-            while (main < 9)
+            while (nSlot < 9)
             {
-                nSelect[main++] = m_WordInfo.Length - 1;
+                nSelect[nSlot++] = m_WordInfo.Length - 1;
             }
 
             //	選択可能な長さから出題する単語を選ぶ
@@ -305,23 +305,23 @@ public class TypeWord2 : My.Type
     /// </summary>
     private int GetID(int min, int max)
     {
-        int now = 10000;
+        int nMinWeight = 10000;
         int id  = 0;
         for(int i = 0; i < 10; i++)
         {
-            int temp = UnityEngine.Random.Range(min, max);
+            int nPick = UnityEngine.Random.Range(min, max);
 
-            if(m_nWeight[temp] >= 1)
+            if(m_nWeight[nPick] >= 1)
             {
-                if(m_nWeight[temp] < now)
+                if(m_nWeight[nPick] < nMinWeight)
                 {
-                    id = temp;
-                    now = m_nWeight[temp];
+                    id = nPick;
+                    nMinWeight = m_nWeight[nPick];
                 }
             }
             else
             {
-                id = temp;
+                id = nPick;
                 break;
             }
         }
@@ -436,7 +436,7 @@ public class TypeWord2 : My.Type
         {
             return 100;
         }
-        return (int)(((float)(nHit - nMiss) / (float)nHit)*100);
+        return (int)(((float)(nHit - nMiss) / nHit)*100);
     }
 
     public override int Hit()
@@ -498,8 +498,8 @@ public class TypeWord2 : My.Type
                 code = char.ToUpper(code);
 
             }
-            bool miss;
-            miss = m_TypeWord.Reaction(code);
+            bool bInWord;
+            bInWord = m_TypeWord.Reaction(code);
 
             if (m_TypeWord.FinishTime != 0f)
             {
@@ -526,7 +526,7 @@ public class TypeWord2 : My.Type
                 }
 
                 m_fInputTime = Time.time;
-                if (miss)
+                if (bInWord)
                 {
                     FocusKey();
                 }
@@ -534,7 +534,7 @@ public class TypeWord2 : My.Type
             // Every key, wrong or right, counts as a hit, so accuracy is (keys - misses) / keys.
             m_nHit++;
             // Reaction returning false means the current word is complete.
-            if (miss == false)
+            if (bInWord == false)
             {
                 m_nPreMiss = 0;
                 m_nRun++;
