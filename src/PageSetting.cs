@@ -32,12 +32,12 @@ public class PageSetting : PageAbstract
 
 		RefreshTheme(user);
 
-		Color bgColor, fgColor;
-		Color selColor;
+		Color textColor, lockedTextColor;
+		Color lockedColor;
 		UnityEngine.UI.ColorBlock colorBlock;
-		bgColor = new Color(0.196078f, 0.196078f, 0.196078f);
-		fgColor = new Color(0.196078f, 0.196078f, 0.196078f, 0.4f);
-		selColor = new Color(1, 1 ,1, FADE_TIME);
+		textColor = new Color(0.196078f, 0.196078f, 0.196078f);
+		lockedTextColor = new Color(0.196078f, 0.196078f, 0.196078f, 0.4f);
+		lockedColor = new Color(1, 1 ,1, FADE_TIME);
 		for( int i = 0; i < 4; i++ ){
 			if( i == user.m_nBgm ){
 				m_BgmToggle[i].isOn = true;
@@ -47,13 +47,13 @@ public class PageSetting : PageAbstract
 				colorBlock = m_BgmToggle[i].colors;
 				colorBlock.normalColor = Color.white;
 				m_BgmToggle[i].colors = colorBlock;
-				m_BgmText[i].color = bgColor;
+				m_BgmText[i].color = textColor;
 			} else{
 				m_BgmToggle[i].interactable = false;
 				colorBlock = m_BgmToggle[i].colors;
-				colorBlock.normalColor = selColor;
+				colorBlock.normalColor = lockedColor;
 				m_BgmToggle[i].colors = colorBlock;
-				m_BgmText[i].color = fgColor;
+				m_BgmText[i].color = lockedTextColor;
 			}
 		}
 
@@ -102,7 +102,7 @@ public class PageSetting : PageAbstract
 	{
 		if( !m_RomeToggle[number].isOn ){ return; }
 		m_nRome = number;
-		if( m_bStart ){ m_Touch.PlaySE(0); }
+		if( m_bStart ){ m_Touch.PlaySE(SE_IDX.OK); }
 	}
 
 	public void OnBgmToggle(int number)
@@ -111,7 +111,7 @@ public class PageSetting : PageAbstract
 		User user = m_Touch.GetUser();
 		user.m_nBgm = number;
 		if( m_bStart ){
-			m_Touch.PlaySE(0);
+			m_Touch.PlaySE(SE_IDX.OK);
 			m_Touch.PlayBgm(0);
 		}
 	}
@@ -128,7 +128,7 @@ public class PageSetting : PageAbstract
 		rt1 = m_Focus.GetComponent<RectTransform>();
 		rt2 = m_BkgndImage[number].GetComponent<RectTransform>();
 		rt1.localPosition = rt2.localPosition;
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 	}
 
 	public void OnChangePage()
@@ -138,7 +138,7 @@ public class PageSetting : PageAbstract
 		if( m_nPage > nMaxPage ){ m_nPage = 0; }
 		m_PageText.text = (m_nPage+1).ToString() + "/" + (nMaxPage+1).ToString();
 		SetBkgndList();
-		m_Touch.PlaySE(0);
+		m_Touch.PlaySE(SE_IDX.OK);
 	}
 
 	public override void OnHideComplete()
