@@ -404,7 +404,7 @@ public class PageTuto : TypeAbstract {
 			}
 		}
 		m_nMenu = nMenu;
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 		iTween.ValueTo( gameObject, iTween.Hash( "from", 0.0f, "to", 1.0f, "time", FADE_TIME, "onupdate", "OnMenuUpdate", "oncomplete", "OnShowMenuComplete", "oncompletetarget", gameObject ) );
 	}
 	private void HideMenu() {
@@ -415,7 +415,7 @@ public class PageTuto : TypeAbstract {
 			return;
 		}
 		m_bTransition = true;
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 		iTween.ValueTo( gameObject, iTween.Hash( "from", 1.0f, "to", 0.0f, "time", FADE_TIME, "onupdate", "OnMenuUpdate", "oncomplete", "OnHideMenuComplete", "oncompletetarget", gameObject ) );
 	}
 	private void OnMenuUpdate( float value ) {
@@ -451,7 +451,7 @@ public class PageTuto : TypeAbstract {
 	public void OnYes() {
 		m_bMenu = false;
 		m_nState = END;
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 	}
 	public void OnNo() {
 		HideMenu();
@@ -468,14 +468,14 @@ public class PageTuto : TypeAbstract {
 		m_nEffect = m_nEffectMenu;
 		RefreshType();
 		HideMenu();
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 	}
 	public void OnAlphabetClick( int number ) {
 		m_nAlphabetMenu = number;
 		RectTransform rt = m_Focus.GetComponent<RectTransform>();
 		RectTransform rt2 = m_AlphabetBox[number].GetComponent<RectTransform>();
 		rt.localPosition = rt2.localPosition;
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 	}
 	/// <summary>
 	/// A toggle group also fires for the toggle switched off; only the one switched on is taken.
@@ -485,6 +485,6 @@ public class PageTuto : TypeAbstract {
 			return;
 		}
 		m_nEffectMenu = number;
-		m_Touch.PlaySE( 0 );
+		m_Touch.PlaySE( SE_IDX.OK );
 	}
 }
