@@ -24,8 +24,8 @@ public class PageRank : PageAbstract
 
 	protected override void ButtonClick(int nSel)
 	{
-		if( Canvas.sortingOrder != 5+1 ){
-			Canvas.sortingOrder = 5+1;
+		if( Canvas.sortingOrder != MAX_DEPTH ){
+			Canvas.sortingOrder = MAX_DEPTH;
 		}
 		base.ButtonClick(nSel);
 	}
@@ -57,8 +57,7 @@ public class PageRank : PageAbstract
 				sn.text[1].text = rd.nSpeed.ToString() + "打鍵／分";
 				sn.text[2].text = rd.nPer.ToString() + "％";
 
-				string timeStr = C.sprintf("%4d/%2d/%2d", new object[]{ rd.time.Year, rd.time.Month, rd.time.Day });
-				sn.text[3].text = timeStr;
+				sn.text[3].text = C.sprintf("%4d/%2d/%2d", new object[]{ rd.time.Year, rd.time.Month, rd.time.Day });
 			} else {
 				sn.text[0].text = "";
 				sn.text[1].text = "";
