@@ -47,26 +47,26 @@ public class LessonNode : MonoBehaviour
 	/// Each mark is assigned only when its state differs, so repeated calls with the same flags
 	/// leave the Images untouched.
 	/// </summary>
-	public void SetClear(bool flag, bool flag2, bool flag3, bool flag4)
+	public void SetClear(bool clearOn, bool clear2On, bool clear3On, bool clear4On)
 	{
-		if (clear.enabled != flag)
+		if (clear.enabled != clearOn)
 		{
-			clear.enabled = flag;
+			clear.enabled = clearOn;
 		}
 
-		if (clear2.enabled != flag2)
+		if (clear2.enabled != clear2On)
 		{
-			clear2.enabled = flag2;
+			clear2.enabled = clear2On;
 		}
 
-		if (clear3.enabled != flag3)
+		if (clear3.enabled != clear3On)
 		{
-			clear3.enabled = flag3;
+			clear3.enabled = clear3On;
 		}
 
-		if (clear4.enabled != flag4)
+		if (clear4.enabled != clear4On)
 		{
-			clear4.enabled = flag4;
+			clear4.enabled = clear4On;
 		}
 	}
 }
