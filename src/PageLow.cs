@@ -576,7 +576,7 @@ public class PageLow : TypeAbstract {
             bd2.SetAlphabet( nAlphaType, 1);
         }
         
-        // bd here is the TypeWord2 in five-letter mode and the page's engine in normal mode.
+        // bd is the page's TypeHome in both modes; it hands the effect type on to its TypeWord2.
         bd.SetEffectType( nEffectType);
         
         bd.Refresh();
