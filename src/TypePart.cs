@@ -203,7 +203,7 @@ public class TypePart : My.Type
 	public bool IsBS()
 	{
 		if(Input.GetKeyUp(KeyCode.Backspace)){
-			s_fBsPushTime = 0.0f;
+			m_fBsPushTime = 0.0f;
 		}
 
 		if(Input.GetKey(KeyCode.Backspace)){
@@ -213,20 +213,20 @@ public class TypePart : My.Type
 
 			// Holding backspace waits 0.5 s after the first press, then repeats at most once per
 			// 0.04 s.
-			if(Time.time - s_fBsPushTime < 0.5f){
+			if(Time.time - m_fBsPushTime < 0.5f){
 				return false;
 			}
 
-			if(Time.time - s_fBsTime < 0.04f){
+			if(Time.time - m_fBsTime < 0.04f){
 				return false;
 			}
 
 			// GetKeyDown is checked after the delay tests, so the first press only starts the
-			// delay when the earlier release reset s_fBsPushTime to zero.
+			// delay when the earlier release reset m_fBsPushTime to zero.
 			if(Input.GetKeyDown(KeyCode.Backspace)){
-				s_fBsPushTime = Time.time;
+				m_fBsPushTime = Time.time;
 			}
-			s_fBsTime = Time.time;
+			m_fBsTime = Time.time;
 			return true;
 		}
 
@@ -238,8 +238,8 @@ public class TypePart : My.Type
 	/// </summary>
 	public void SetBSTime(TypePart part)
 	{
-		s_fBsPushTime = part.s_fBsPushTime;
-		s_fBsTime = part.s_fBsTime;
+		m_fBsPushTime = part.m_fBsPushTime;
+		m_fBsTime = part.m_fBsTime;
 	}
 
 	// 文字によるリアクション
@@ -254,7 +254,7 @@ public class TypePart : My.Type
 		}
 
 		if(Input.GetKeyUp(KeyCode.Backspace)){
-			s_fBsPushTime = 0.0f;
+			m_fBsPushTime = 0.0f;
 		}
 
 		// バックスペース
@@ -263,19 +263,19 @@ public class TypePart : My.Type
 				return 0;
 			}
 
-			if(Time.time - s_fBsPushTime < 0.5f){
+			if(Time.time - m_fBsPushTime < 0.5f){
 				return 0;
 			}
 
-			if(Time.time - s_fBsTime < 0.04f){
+			if(Time.time - m_fBsTime < 0.04f){
 				return 0;
 			}
 
 			if(Input.GetKeyDown(KeyCode.Backspace)){
-				s_fBsPushTime = Time.time;
+				m_fBsPushTime = Time.time;
 			}
 
-			s_fBsTime = Time.time;
+			m_fBsTime = Time.time;
 
 			++m_nBsCount;
 

@@ -267,26 +267,26 @@ public class TypeWord : My.Type
 	public bool IsBS()
 	{
 		if( Input.GetKeyUp(KeyCode.Backspace) ){
-			s_fBsPushTime = 0;
+			m_fBsPushTime = 0;
 		}
 		if( Input.GetKey(KeyCode.Backspace) ){
             if (!m_bBsValid) {
                 return false;
             }
 
-            if ((Time.time - s_fBsPushTime) < 0.5f) {
+            if ((Time.time - m_fBsPushTime) < 0.5f) {
                 // 長押し開始時間以内
                 return false;
             }
-            if ((Time.time - s_fBsTime) < 0.04f) {
+            if ((Time.time - m_fBsTime) < 0.04f) {
                 // 連続間跡以内
                 return false;
             }
 
             if( Input.GetKeyDown(KeyCode.Backspace) ){
-				s_fBsPushTime = Time.time;
+				m_fBsPushTime = Time.time;
 			}
-			s_fBsTime = Time.time;
+			m_fBsTime = Time.time;
 
 			return true;
 		}
@@ -295,10 +295,10 @@ public class TypeWord : My.Type
 
 	public void SetBSTime( TypeWord word )
 	{
-		s_fBsPushTime = word.s_fBsPushTime;
+		m_fBsPushTime = word.m_fBsPushTime;
 		// Called by the input loop; returns false once the last character is accepted and
 		// m_fPassTime is set, true while typing continues or nothing was consumed.
-		s_fBsTime = word.s_fBsTime;
+		m_fBsTime = word.m_fBsTime;
 	}
 
     public override void OnGUI() { }
@@ -330,7 +330,7 @@ public class TypeWord : My.Type
 			}
 
 			if( Input.GetKeyUp(KeyCode.Backspace) ){
-				s_fBsPushTime = 0;
+				m_fBsPushTime = 0;
 			}
 			// Held backspace repeats only after 0.5 s from the initial press, then at most once
 			// every 0.04 s; e.g. holding for 1 s yields roughly (1 - 0.5) / 0.04 = 12 deletions.
@@ -341,22 +341,22 @@ public class TypeWord : My.Type
 					return true;		// BS禁止
 				}
 
-				if ((Time.time - s_fBsPushTime) < 0.5f) {
+				if ((Time.time - m_fBsPushTime) < 0.5f) {
 					// 長押し開始時間以内
 					return true;
 				}
-				if ((Time.time - s_fBsTime) < 0.04f) {
+				if ((Time.time - m_fBsTime) < 0.04f) {
 					// 連続間跡以内
 					return true;
 				}
 
-				// On the first frame of a press s_fBsPushTime was reset to 0 on release, so the
+				// On the first frame of a press m_fBsPushTime was reset to 0 on release, so the
 				// 0.5 s check passes once, deleting one character immediately and then starting
 				// the hold delay.
 				if (Input.GetKeyDown (KeyCode.Backspace)) {
-					s_fBsPushTime = Time.time;
+					m_fBsPushTime = Time.time;
 				}
-				s_fBsTime = Time.time;
+				m_fBsTime = Time.time;
 
 			m_nBsCount++;
 			m_nNow--;

@@ -105,8 +105,8 @@ public abstract class Type
 
 	Dictionary<string, int> m_CharPos = new Dictionary<string, int>(); // スペシャル文字Pos辞書
 
-	protected float	s_fBsPushTime;
-	protected float s_fBsTime;
+	protected float	m_fBsPushTime;
+	protected float m_fBsTime;
 
 	public Type()
 	{
