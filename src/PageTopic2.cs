@@ -192,7 +192,7 @@ public class PageTopic2 : PageAbstract
 				}
 				m_ResultText[5].text = "ミス  " + type.Miss().ToString();
 				m_ResultText[6].text = "訂正回数  " + type.BsCount().ToString();
-				if (IsNewRecor(type)) {
+				if (IsNewRecord(type)) {
 					m_Image[4].gameObject.SetActive(true);
 					m_Image[4].DOFade(1, 0.3f).SetEase(Ease.Linear).SetLoops(2, LoopType.Yoyo).OnComplete(DoNewComplete);
 					m_rtImage[4].DOScale(new Vector2(1.02f, 1.02f), 0.3f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.Linear);
@@ -299,7 +299,7 @@ public class PageTopic2 : PageAbstract
 			}
 			m_ResultText[1].text = "訂正回数 " + type.BsCount().ToString();
 			m_ResultText[2].text = "正確さ " + type.GetPer().ToString() + "％";
-			if (IsNewRecor(type)) {
+			if (IsNewRecord(type)) {
 				m_Image[5].gameObject.SetActive(true);
 				m_Image[5].DOFade(1, 0.3f).SetEase(Ease.Linear).SetLoops(2, LoopType.Yoyo).OnComplete(DoNewComplete2);
 				m_rtImage[5].DOScale(new Vector2(1.02f, 1.02f), 0.3f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.Linear);
@@ -494,7 +494,7 @@ public class PageTopic2 : PageAbstract
 		m_Message[1].text = str;
 	}
 
-	bool IsNewRecor(My.Type type)
+	bool IsNewRecord(My.Type type)
 	{
 		if (!m_Touch.Clear) return false;
 		LessonData data = null;
