@@ -7,7 +7,6 @@ using System.Collections;
 
 public class PageCatPopup : PageAbstract
 {
-	private const int AREA_NUM = 5;
 	private const int MAX_GAGE = 36;
 
 	public GameObject[] m_Pack;
@@ -121,7 +120,7 @@ public class PageCatPopup : PageAbstract
 		m_CatType.Reset();
 
 		// ハンドや遊び方のパックの切り替え
-		if (User.m_nRewardLV[AREA_NUM] == 0)
+		if (User.m_nRewardLV[Achieve.SPEED] == 0)
 		{
 			// 通常パック
 			m_Pack[0].SetActive(true);

@@ -242,9 +242,9 @@ public class PageCourse : PageAbstract
 		m_Check[0].isOn = (user.m_nConfig[8][0] == 1 ? true : false);
 		m_Check[1].isOn = (user.m_nConfig[8][1] == 1 ? true : false);
 
-		// While m_nRewardLV[5] is 0 the challenge button is greyed out and its scene and hotkey
-		// are cleared so it cannot start.
-		if (user.m_nRewardLV[5] == 0)
+		// While m_nRewardLV[Achieve.SPEED] is 0 the challenge button is greyed out and its scene and
+		// hotkey are cleared so it cannot start.
+		if (user.m_nRewardLV[Achieve.SPEED] == 0)
 		{
 			m_PopText.text = "<color=#0000ff>レッスンクリアの合計回数が5回に達する</color>";
 			m_PopText2.text = "をクリアするまで開放されません";

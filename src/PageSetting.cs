@@ -42,7 +42,7 @@ public class PageSetting : PageAbstract
 			if( i == user.m_nBgm ){
 				m_BgmToggle[i].isOn = true;
 			}
-			if( i <= user.m_nRewardLV[4] ){
+			if( i <= user.m_nRewardLV[Achieve.BGM] ){
 				m_BgmToggle[i].interactable = true;
 				colorBlock = m_BgmToggle[i].colors;
 				colorBlock.normalColor = Color.white;
@@ -120,7 +120,7 @@ public class PageSetting : PageAbstract
 	{
 		if( !m_BkgndImage[number].enabled ){ return; }
 		User user = m_Touch.GetUser();
-		if( m_nPage > user.m_nRewardLV[3] ){ return; }
+		if( m_nPage > user.m_nRewardLV[Achieve.BKGND] ){ return; }
 		user.m_nBkgnd = m_nPage*10+number;     
 		m_Focus.enabled = true;
 		m_Touch.SetBkgnd(user.m_nBkgnd);
@@ -156,7 +156,7 @@ public class PageSetting : PageAbstract
 		int nBgNum;
 		Color color;
 		User user = m_Touch.GetUser();
-		if( m_nPage <= user.m_nRewardLV[3] ){
+		if( m_nPage <= user.m_nRewardLV[Achieve.BKGND] ){
 			color = Color.white;
 		} else {
 			color = new Color(1, 1, 1, 0.4f);
