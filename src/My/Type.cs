@@ -617,7 +617,7 @@ public abstract class Type
 			{
 				// This turns the summed time into an average in place. A second call before
 				// ResetWeak would divide again.
-				m_WeakInfo[i].input /= (float)(m_WeakInfo[i].num);
+				m_WeakInfo[i].input /= m_WeakInfo[i].num;
 			}
 		}
 		WeakInfo[] wi = m_WeakInfo.OrderByDescending(wk => wk.input).ToArray();
