@@ -155,15 +155,12 @@ public class TypeWords : My.Type
     /// </summary>
     public override float GetTime()
     {
-        float now;
-        now = Time.time;
-
         if (m_TypeWords[0].GetStartTime() == 0)
         {
             return 0;
         }
 
-        return now - m_TypeWords[0].GetStartTime();
+        return Time.time - m_TypeWords[0].GetStartTime();
     }
 
     public override void ShiftStartTime(float f)
