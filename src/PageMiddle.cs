@@ -323,7 +323,7 @@ public class PageMiddle : TypeAbstract {
 		var bd = this.bd as TypeRome;
 		
 		// Flag true passes false to ErasePart, so checking the box keeps the input part visible.
-		bd.ErasePart( ( flag == true ? 0 : 1) != 0);
+		bd.ErasePart( !flag);
 	}
 
 	public void FrameChanged( int nFrame) {
